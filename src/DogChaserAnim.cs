@@ -132,7 +132,7 @@ public class DogChaserAnim : MonoBehaviour {
 	
 		
 		// States - - - - - //
-		if(dogChaserAI.GetCharacterState() == DogChaserAI.CharacterState.SprintingNormal && jump.normalizedTime > 1f) {
+		if(dogChaserAI.GetCharacterState() == DogChaserAI.CharacterState.Sprinting && jump.normalizedTime > 1f) {
 			/*If at any point the state becomes default (which only when not hitting player)
 			and the jump animation is over, we want to reset everything. */
 			targetWeightSprintRun = 1f;
