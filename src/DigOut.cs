@@ -48,8 +48,8 @@ public class DigOut : MonoBehaviour {
 		// One use only: canDig stays false, so the trigger no longer registers this site.
 		canDig = false;
         float yValue = Terrain.activeTerrain.SampleHeight(position);
-        // SampleHeight is relative to the terrain; this site's y is added to it.
-        yValue += this.transform.position.y;
+        // SampleHeight is relative to the terrain; the terrain's y is added to it.
+        yValue += Terrain.activeTerrain.transform.position.y;
         Debug.Log(yValue);
 
         if(objectToDigOut != null)

@@ -16,7 +16,7 @@ public class FenceSound : MonoBehaviour {
 					
 				
 			}else {
-			Debug.LogWarning("No sources attached to RainDropSound");
+			Debug.LogWarning("No sources attached to FenceSound");
 		}
 	}
 

@@ -8,7 +8,7 @@ public class LampPostSound : MonoBehaviour {
 	public AudioSource lampPostSound;
 
 	
-    bool oldState;
+    bool oldState = true;
 	float maxDistance = 400f;
 	public bool outOfRange = true;
 
@@ -28,7 +28,7 @@ public class LampPostSound : MonoBehaviour {
         
 
 		// The sound restarts only when the listener enters range and stops when it leaves.
-		// oldState starts false, so a lamp already in range on the first frame does not start
+		// oldState starts out of range, so a lamp already in range on the first frame starts
 		// playing.
 		if (oldState != outOfRange) {
 			lampPostSound.Stop();

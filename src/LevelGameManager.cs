@@ -107,8 +107,8 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
     {
         get
         {
-            // Start time minus now, so this is zero or negative while the level runs.
-            return StartTime - Time.time;
+            // Seconds since the level started.
+            return Time.time - StartTime;
         }
     }
 
@@ -301,15 +301,14 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
             if (Input.GetKey(KeyCode.F1))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                // Removes the key "PlayedEstablishingShot" without a scene prefix, while the
-                // flyover checks "<scene>_PlayedEstablishingShot".
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                // Forgets the flyover of the level being loaded, so it shows again.
+                DataStoreInstance.Remove("Level1a_PlayedEstablishingShot");
                 Application.LoadLevel("Level1a");
             }
             else if (Input.GetKey(KeyCode.F2))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                DataStoreInstance.Remove("Level1b_PlayedEstablishingShot");
                 Application.LoadLevel("Level1b");
             }
             else if (Input.GetKey(KeyCode.F3))
@@ -319,25 +318,25 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
             else if (Input.GetKey(KeyCode.F4))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                DataStoreInstance.Remove("Level1c_PlayedEstablishingShot");
                 Application.LoadLevel("Level1c");
             }
             else if (Input.GetKey(KeyCode.F5))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                DataStoreInstance.Remove("Level2a_PlayedEstablishingShot");
                 Application.LoadLevel("Level2a");
             }
             else if (Input.GetKey(KeyCode.F6))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                DataStoreInstance.Remove("Level2b_PlayedEstablishingShot");
                 Application.LoadLevel("Level2b");
             }
             else if (Input.GetKey(KeyCode.Backspace))
             {
                 SingletonMonoBehaviour<LevelGameManager>.Instance.LevelCurrentState = LevelProgressionState.NORMAL;
-                DataStoreInstance.Remove("PlayedEstablishingShot");
+                DataStoreInstance.Remove(Application.loadedLevelName + "_PlayedEstablishingShot");
                 Application.LoadLevel(Application.loadedLevelName);
 
             }

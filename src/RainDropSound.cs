@@ -39,9 +39,8 @@ public class RainDropSound: MonoBehaviour {
 			drop.minDistance = minDist;
 			
 			drop.Play();
-			// The int overload excludes the upper bound, so the last clip in drops is never
-			// picked.
-			ran = Random.Range(0, drops.Length-1);
+			// The int overload excludes the upper bound, so any clip in drops can be picked.
+			ran = Random.Range(0, drops.Length);
 			
 			timer = Random.Range(minTime, maxTime);
 		}

@@ -82,10 +82,10 @@ public class RandomLeafPile : MonoBehaviour
 			
 			for (int i = 0; i < vertices.Length; i++)
 			{
-				// Both u and v divide by the x size of the bounds, and the uvs are never written
-				// back to the mesh.
-				uvs[i] = new Vector2(theVertices[i].x/bounds.size.x, theVertices[i].z/bounds.size.x);
+				// u is the x share of the bounds' x size and v the z share of their z size.
+				uvs[i] = new Vector2(theVertices[i].x/bounds.size.x, theVertices[i].z/bounds.size.z);
 			}
+			mesh.uv = uvs;
 		}
 		// Cleared here so a resimulation set in the Inspector runs only once.
 		reSimulate = false;

@@ -40,9 +40,8 @@ public class TrashEmitter : MonoBehaviour {
 			// Disables collisions between layers 15 and 12 for the whole scene, not just this can.
 			Physics.IgnoreLayerCollision(15, 12);
 
-						// Never true inside this block, since trashObjectsSpawned is already below
-						// trashToSpawn.
-						if (!hasDisplacedLid && trashObjectsSpawned > trashToSpawn) {
+						// The lid is displaced on the first spill.
+						if (!hasDisplacedLid) {
 								transform.rigidbody.mass = 100;
 								hasDisplacedLid = true;
 						}

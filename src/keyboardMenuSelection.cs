@@ -23,8 +23,8 @@ public class keyboardMenuSelection : MonoBehaviour
 
     private void Update()
     {
-        // W or Down moves to the next entry, wrapping 3 to 0. S or Up moves back, wrapping 0 to 3.
-        if (Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.DownArrow))
+        // S or Down moves to the next entry, wrapping 3 to 0. W or Up moves back, wrapping 0 to 3.
+        if (Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.DownArrow))
         {
             // Resets the old entry before the index changes, since only the current entry is
             // highlighted below.
@@ -37,7 +37,7 @@ public class keyboardMenuSelection : MonoBehaviour
             }
             base.transform.GetComponent<moveCamera>().SetCamera(this.pointContainer[this.indexCounter]);
         }
-        if (Input.GetKeyDown(KeyCode.S) || Input.GetKeyDown(KeyCode.UpArrow))
+        if (Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.UpArrow))
         {
             this.textContainer[this.indexCounter].renderer.material.color = Color.white;
             this.textContainer[this.indexCounter].fontSize = 120;
