@@ -385,7 +385,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static void LoadLevel(string name) { Engine.pendingLoad = name; }
 		public static void LoadLevel(int index) { if (index >= 0 && index < Engine.sceneOrder.Count) LoadLevel(Engine.sceneOrder[index]); }
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.scenes.ContainsKey(levelName); }
+		public static bool CanStreamedLevelBeLoaded(string levelName) { return levelName != null && Engine.scenes.ContainsKey(levelName); }
 		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < Engine.sceneOrder.Count; }
 		public static float GetStreamProgressForLevel(string levelName) { return CanStreamedLevelBeLoaded(levelName) ? 1f : 0f; }
 		public static float GetStreamProgressForLevel(int levelIndex) { return CanStreamedLevelBeLoaded(levelIndex) ? 1f : 0f; }
