@@ -63,9 +63,9 @@ public class MenuMusic : MonoBehaviour {
 			{
 				musicPieces[1].volume = musicMasterVolume;
 				musicPieces[1].Play();
-				// The first pass of piece 0 sets grooveCount to 2, so piece 1 plays once and then
+				// The first pass of piece 0 sets grooveCount to 1, so piece 1 plays twice and then
 				// goes to piece 2.
-				grooveCount = 2;
+				grooveCount = 1;
 				musicPieces[0].Stop();
 				musicSwitch = false;
 			}
