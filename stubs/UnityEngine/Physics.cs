@@ -253,7 +253,8 @@ namespace UnityEngine
 
 		static IEnumerable<Collider> Masked(int layerMask) { return All().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0); }
 
-		/// <summary>The nearest hit of a ray, expanded by a radius for sphere casts; a ray starting inside a collider does not hit it.</summary>
+		/// <summary>The nearest hit of a ray, expanded by a radius for sphere casts; a ray starting inside a collider does not hit it,
+		/// nor one that only touches it at its end (a CharacterController rests a skin width above the ground in Unity, exactly on it here).</summary>
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hit, float distance, int layerMask) {
 			hit = new RaycastHit();
 			var ray = new Ray(origin, direction);
@@ -262,7 +263,7 @@ namespace UnityEngine
 				var b = c.bounds;
 				b.Expand(radius * 2f);
 				float d;
-				if (b.Contains(origin) || !b.IntersectRay(ray, out d) || d > distance || (found && d >= hit.distance)) continue;
+				if (b.Contains(origin) || !b.IntersectRay(ray, out d) || d > distance - 1e-3f || (found && d >= hit.distance)) continue;
 				found = true;
 				var point = ray.GetPoint(d);
 				var local = point - b.center;
