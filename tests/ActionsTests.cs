@@ -54,7 +54,6 @@ public class ActionsTests : EngineTest
 		return dc;
 	}
 
-	static void Click(int button = 0) { Host.HoldMouse(button); Host.Step(); Host.ReleaseMouse(button); Host.Step(); }
 	static void Walk(KeyCode key, float seconds) { Host.Hold(key); Host.Run(seconds); Host.Release(key); Host.Step(); }
 	static bool Flat(Vector3 p, float x, float z) { return Mathf.Abs(p.x - x) < 3f && Mathf.Abs(p.z - z) < 3f; }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.5f, "expected " + expected + ", got " + actual); }

@@ -21,10 +21,6 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 	static AudioClip[] Clips(string name, int n, float length) {
 		return Enumerable.Range(0, n).Select(i => Host.Clip(name + i, length)).ToArray();
 	}
-	static bool Until(Func<bool> done, float seconds) {
-		for (int i = Mathf.CeilToInt(seconds * 60f); i > 0 && !done(); i--) Host.Step();
-		return done();
-	}
 	static int Count(string name) { return UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name == name); }
 	static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
 

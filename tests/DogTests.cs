@@ -28,10 +28,6 @@ public class DogTests : EngineTest
 
 	static AudioSource Source(string name, Transform parent) { return Scenes.Obj(name, Vector3.zero, parent).AddComponent<AudioSource>(); }
 
-	/// <summary>Steps frames until done holds, at most max seconds.</summary>
-	static void Until(Func<bool> done, float max = 5f) {
-		for (int i = 0; i < max * 60 && !done(); i++) Host.Step();
-	}
 
 	static GameObject Print(string name, float fade) {
 		var print = Host.Prefab(name);
@@ -173,7 +169,6 @@ public class DogTests : EngineTest
 		Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " expected, was " + actual);
 	}
 
-	static void Click(int button) { Host.HoldMouse(button); Host.Step(); Host.ReleaseMouse(button); Host.Step(); }
 
 	/// <summary>Holds the key until the dog starts a jump, then lets it land.</summary>
 	static void WalkIntoJump(KeyCode key, ThirdPersonController dog) {

@@ -70,7 +70,6 @@ public class LevelsTests : EngineTest
 
 	/// <summary>Moves the dog (into a trigger) and runs two frames, so a physics step sees it.</summary>
 	static void Put(Vector3 p) { Dog.transform.position = p; Host.Step(2); }
-	static void Click() { Host.HoldMouse(0); Host.Step(); Host.ReleaseMouse(0); Host.Step(); }
 	static void Eat(string food) { Put(At(food)); Click(); Host.Run(2.2f); }
 	static void Cheat(params KeyCode[] keys) {
 		Host.Hold(KeyCode.LeftControl); Host.Hold(KeyCode.Return); Host.Step();
