@@ -389,7 +389,6 @@ namespace UnityEngine
 		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < Engine.sceneOrder.Count; }
 		public static float GetStreamProgressForLevel(string levelName) { return CanStreamedLevelBeLoaded(levelName) ? 1f : 0f; }
 		public static float GetStreamProgressForLevel(int levelIndex) { return CanStreamedLevelBeLoaded(levelIndex) ? 1f : 0f; }
-		public static void Quit() { Host.Log("Application.Quit"); }
 	}
 
 	public static class Debug
@@ -412,6 +411,5 @@ namespace UnityEngine
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 }

@@ -102,20 +102,15 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static bool anyKey { get { return now.Count > 0; } }
 		public static bool anyKeyDown { get { return now.Any(k => !last.Contains(k)); } }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool GetButton(string name) { return GetKey(ButtonKey(name)); }
 		public static bool GetButtonDown(string name) { return GetKeyDown(ButtonKey(name)); }
-		public static bool GetButtonUp(string name) { return GetKeyUp(ButtonKey(name)); }
 
 		static KeyCode ButtonKey(string name) {
 			switch (name) {
 				case "Jump": return KeyCode.Space;
-				case "Fire1": return KeyCode.Mouse0;
-				case "Fire2": return KeyCode.Mouse1;
 				default: throw new ArgumentException("Input Button " + name + " is not setup.");
 			}
 		}
@@ -156,7 +151,6 @@ namespace UnityEngine
 		public static int height { get; internal set; } = 720;
 		public static bool fullScreen { get; set; }
 		public static bool lockCursor { get; set; }
-		public static bool showCursor { get; set; } = true;
 		public static void SetResolution(int width, int height, bool fullscreen) {
 			Screen.width = width; Screen.height = height; fullScreen = fullscreen;
 		}

@@ -110,18 +110,6 @@ namespace UnityEngine
 			return new Vector3(-n.y * j, n.x * j, 0F);
 		}
 
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqrMag = Dot(onNormal, onNormal);
-			return sqrMag < Mathf.Epsilon ? zero : onNormal * Dot(vector, onNormal) / sqrMag;
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			float sqrMag = Dot(planeNormal, planeNormal);
-			return sqrMag < Mathf.Epsilon ? vector : vector - planeNormal * Dot(vector, planeNormal) / sqrMag;
-		}
-
 		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
 		{
 			float sqrMag = vector.sqrMagnitude;
@@ -310,13 +298,8 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1F, 1F, 1F, 1F); } }
 		public static Color red { get { return new Color(1F, 0F, 0F, 1F); } }
 		public static Color green { get { return new Color(0F, 1F, 0F, 1F); } }
-		public static Color blue { get { return new Color(0F, 0F, 1F, 1F); } }
 		public static Color yellow { get { return new Color(1F, 235F / 255F, 4F / 255F, 1F); } }
 		public static Color grey { get { return new Color(0.5F, 0.5F, 0.5F, 1F); } }
-		public static Color gray { get { return new Color(0.5F, 0.5F, 0.5F, 1F); } }
-		public static Color cyan { get { return new Color(0F, 1F, 1F, 1F); } }
-		public static Color magenta { get { return new Color(1F, 0F, 1F, 1F); } }
-		public static Color clear { get { return new Color(0F, 0F, 0F, 0F); } }
 
 		public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
 
@@ -356,8 +339,6 @@ namespace UnityEngine
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)Math.Exp(power); }
-		public static float Log(float f) { return (float)Math.Log(f); }
 		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
@@ -381,39 +362,15 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		internal static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-		public static float InverseLerp(float a, float b, float value) { return a != b ? Clamp01((value - a) / (b - a)) : 0F; }
-		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0F, length); }
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2F); return length - Abs(t - length); }
-		public static float DeltaAngle(float current, float target) { float delta = Repeat(target - current, 360F); return delta > 180F ? delta - 360F : delta; }
 		public static float MoveTowards(float current, float target, float maxDelta) { return Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta; }
-		public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2F * t * t * t + 3F * t * t; return to * t + from * (1F - t); }
-		public static bool Approximately(float a, float b) { return Abs(b - a) < Max(0.000001F * Max(Abs(a), Abs(b)), Epsilon * 8F); }
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) { return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime); }
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001F, smoothTime);
-			float omega = 2F / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1F / (1F + x + 0.48F * x * x + 0.235F * x * x * x);
-			float maxChange = maxSpeed * smoothTime;
-			float change = Clamp(current - target, -maxChange, maxChange);
-			float originalTo = target;
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (originalTo - current > 0F == output > originalTo) { output = originalTo; currentVelocity = (output - originalTo) / deltaTime; }
-			return output;
-		}
 	}
 
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
 
-		public static int seed { set { rng = new System.Random(value); } }
 		public static float value { get { return (float)(rng.Next() / (double)(int.MaxValue - 1)); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return min < max ? (int)(min + rng.NextInt64((long)max - min)) : min > max ? (int)(min - rng.NextInt64((long)min - max)) : min; }
@@ -422,11 +379,6 @@ namespace UnityEngine
 		{
 			get { float theta = Range(0F, 2F * Mathf.PI), radius = Mathf.Sqrt(value); return new Vector2(radius * Mathf.Cos(theta), radius * Mathf.Sin(theta)); }
 		}
-		public static Vector3 onUnitSphere
-		{
-			get { float z = Range(-1F, 1F), a = Range(0F, 2F * Mathf.PI), r = Mathf.Sqrt(1F - z * z); return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z); }
-		}
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * Mathf.Pow(value, 1F / 3F); } }
 
 		// Uniform over rotations (Shoemake's method).
 		public static Quaternion rotation
@@ -445,14 +397,7 @@ namespace UnityEngine
 
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
-		public float xMin { get { return x; } }
-		public float yMin { get { return y; } }
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
 		public Vector2 center { get { return new Vector2(x + width / 2F, y + height / 2F); } }
-
-		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
-		public bool Contains(Vector3 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
 
 		public static bool operator ==(Rect lhs, Rect rhs) { return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height; }
 		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }

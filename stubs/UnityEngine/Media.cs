@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal float clipLength;
 		public float length { get { return clipLength; } }
 		public int frequency = 44100;
-		public int samples { get { return (int)(clipLength * frequency); } }
 	}
 
 	public class AudioSource : Behaviour
@@ -22,8 +21,8 @@ namespace UnityEngine
 		float volumeValue = 1f;
 		bool playing, paused;
 		public AudioClip clip;
-		public float pitch = 1f, minDistance = 1f, maxDistance = 500f;
-		public bool loop, mute, playOnAwake = true;
+		public float pitch = 1f, minDistance = 1f;
+		public bool loop;
 		public float time;
 		public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
 		public int timeSamples {
@@ -76,7 +75,6 @@ namespace UnityEngine
 		internal float clipLength;
 		public float length { get { return clipLength; } }
 		public WrapMode wrapMode;
-		public float frameRate = 30f;
 	}
 
 	public class AnimationState
@@ -104,11 +102,9 @@ namespace UnityEngine
 		internal List<AnimationState> states = new List<AnimationState>();
 		public WrapMode wrapMode;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
 		public void AddClip(AnimationClip clip, string newName) {
 			states.RemoveAll(s => s.name == newName);
 			states.Add(new AnimationState { owner = this, clip = clip, name = newName });
@@ -242,14 +238,13 @@ namespace UnityEngine
 		static GUISkin currentSkin;
 		public static Color color = Color.white;
 		public static GUISkin skin { get { return currentSkin ?? defaultSkin; } set { currentSkin = value; } }
-		public static int depth;
 
 		internal static void BeginFrame() {
 			drawn = new List<Drawn>();
 			var key = Input.FirstDown();
 			Event.current = key != KeyCode.None && key < KeyCode.Mouse0 ? new Event { type = EventType.KeyDown, keyCode = key } : new Event { type = EventType.Repaint };
 		}
-		internal static void BeginScript() { color = Color.white; currentSkin = null; depth = 0; }
+		internal static void BeginScript() { color = Color.white; currentSkin = null; }
 
 		static void Add(Rect r, string text, Texture tex, GUIStyle style) {
 			drawn.Add(new Drawn { rect = r, text = text, texture = tex, color = color, style = style == null ? string.Empty : style.name });
@@ -276,10 +271,9 @@ namespace UnityEngine
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public Shader shader;
-		public Texture mainTexture;
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? string.Empty : shader.name; }
 		public Material(Material source) {
-			name = source.name; shader = source.shader; mainTexture = source.mainTexture;
+			name = source.name; shader = source.shader;
 			floats = new Dictionary<string, float>(source.floats); colors = new Dictionary<string, Color>(source.colors);
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -334,16 +328,11 @@ namespace UnityEngine
 		public string text { get { return content; } }
 	}
 
-	public class Font : Object { }
-
 	public class GUIText : Behaviour
 	{
 		public string text = string.Empty;
 		public int fontSize;
 		public Material material;
-		public Font font;
-		public TextAnchor anchor;
-		public Vector2 pixelOffset;
 	}
 
 	public class GUITexture : Behaviour
@@ -351,12 +340,6 @@ namespace UnityEngine
 		public Rect pixelInset;
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		/// <summary>Whether a screen point is on the texture, drawn at the object's viewport position plus its pixel inset.</summary>
-		public bool HitTest(Vector3 screenPosition) {
-			var p = transform.position;
-			var r = new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height);
-			return r.Contains(screenPosition);
-		}
 	}
 
 	public class TextMesh : Component
@@ -364,15 +347,13 @@ namespace UnityEngine
 		public string text = string.Empty;
 		public int fontSize;
 		public Color color = Color.white;
-		public float characterSize = 1f;
-		public Font font;
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float fieldOfView = 60f;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public int cullingMask = -1;
@@ -395,18 +376,12 @@ namespace UnityEngine
 			var local = new Vector3((position.x - 0.5f) * 2f * halfW, (position.y - 0.5f) * 2f * halfH, position.z);
 			return transform.position + transform.rotation * local;
 		}
-		public Vector3 WorldToScreenPoint(Vector3 position) {
-			var v = WorldToViewportPoint(position);
-			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-		}
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
 	public class Light : Behaviour
 	{
 		public float intensity = 1f, spotAngle = 30f, range = 10f;
 		public Color color = Color.white;
-		public LightType type = LightType.Point;
 	}
 
 	public static class RenderSettings
@@ -419,10 +394,7 @@ namespace UnityEngine
 	{
 		bool playing;
 		public int particleCount;
-		public bool enableEmission = true, loop = true;
-		public float emissionRate = 10f;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 		public void Clear() { particleCount = 0; }
@@ -431,12 +403,11 @@ namespace UnityEngine
 
 	public class ParticleEmitter : Component
 	{
-		public bool emit = true, enabled = true;
+		public bool enabled = true;
 		public float minSize = 0.1f, maxSize = 0.1f, minEmission = 50f, maxEmission = 50f;
 		public int particleCount;
 		public void Emit() { particleCount += Mathf.RoundToInt(Random.Range(minEmission, maxEmission)); }
 		public void Emit(int count) { particleCount += count; }
-		public void ClearParticles() { particleCount = 0; }
 	}
 
 	public class Mesh : Object
@@ -453,7 +424,6 @@ namespace UnityEngine
 			bounds = verts.Length == 0 ? new Bounds() : new Bounds(verts[0], Vector3.zero);
 			foreach (var v in verts) bounds.Encapsulate(v);
 		}
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component

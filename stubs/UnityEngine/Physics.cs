@@ -41,8 +41,6 @@ namespace UnityEngine
 		public float stepOffset = 0.3f;
 		public bool detectCollisions = true;
 		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
 
 		public override Bounds bounds {
 			get {
@@ -54,7 +52,6 @@ namespace UnityEngine
 		/// <summary>Moves sideways unless a solid collider higher than the step blocks it, then down onto the top of what is below.</summary>
 		public CollisionFlags Move(Vector3 motion) {
 			var flags = CollisionFlags.None;
-			var start = transform.position;
 			var hits = new List<Collider>();
 			var side = new Vector3(motion.x, 0f, motion.z);
 			if (side != Vector3.zero) {
@@ -82,9 +79,7 @@ namespace UnityEngine
 				} else transform.position += Vector3.up * motion.y;
 			}
 			isGrounded = (flags & CollisionFlags.CollidedBelow) != 0;
-			collisionFlags = flags;
-			velocity = Time.deltaTime > 0f ? (transform.position - start) / Time.deltaTime : Vector3.zero;
-			foreach (var h in hits) Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { collider = h, controller = this }, true);
+			foreach (var h in hits) Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { collider = h }, true);
 			return flags;
 		}
 
@@ -95,17 +90,14 @@ namespace UnityEngine
 
 	public class ControllerColliderHit
 	{
-		public CharacterController controller;
 		public Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public class Collision
 	{
 		public Collider collider;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
@@ -115,8 +107,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic, useGravity = true;
-		public float mass = 1f, drag, angularDrag = 0.05f;
-		public Vector3 velocity, angularVelocity;
+		public float mass = 1f;
+		public Vector3 velocity;
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode) {
 			if (isKinematic) return;
@@ -136,33 +128,29 @@ namespace UnityEngine
 		}
 	}
 
-	public struct JointLimits { public float min, max, minBounce, maxBounce; }
-	public struct JointMotor { public float targetVelocity, force; public bool freeSpin; }
+	public struct JointLimits { public float min, max; }
 	public class HingeJoint : Component
 	{
-		public bool useMotor, useLimits;
+		public bool useMotor;
 		public JointLimits limits;
-		public JointMotor motor;
-		public Vector3 axis = Vector3.right;
 	}
 
 	/// <summary>Walks straight toward its destination at its speed each frame.</summary>
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, stoppingDistance, angularSpeed = 120f, acceleration = 8f;
+		public float speed = 3.5f;
 		Vector3 target;
 		public bool hasPath { get; private set; }
 		public Vector3 destination { get { return hasPath ? target : transform.position; } set { SetDestination(value); } }
 		public bool SetDestination(Vector3 target) { this.target = target; hasPath = true; return true; }
 		public void ResetPath() { hasPath = false; }
-		public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, target) : 0f; } }
 
 		internal static void AdvanceAll(float dt) {
 			foreach (var a in Engine.FindAll(typeof(NavMeshAgent)).Cast<NavMeshAgent>())
 				if (a.enabled && a.hasPath) {
 					var to = a.target - a.transform.position;
 					float step = a.speed * dt;
-					if (to.magnitude <= Mathf.Max(step, a.stoppingDistance)) { a.transform.position = a.target; a.hasPath = false; }
+					if (to.magnitude <= step) { a.transform.position = a.target; a.hasPath = false; }
 					else {
 						a.transform.position += to.normalized * step;
 						var flat = new Vector3(to.x, 0f, to.z);
@@ -175,10 +163,9 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct LayerMask
@@ -204,13 +191,11 @@ namespace UnityEngine
 			int layer;
 			return layers.TryGetValue(layerName, out layer) ? layer : -1;
 		}
-		public static string LayerToName(int layer) { NameToLayer("Default"); return layers.FirstOrDefault(p => p.Value == layer).Key ?? string.Empty; }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static readonly bool[,] ignore = new bool[32, 32];
 		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
@@ -265,15 +250,7 @@ namespace UnityEngine
 				float d;
 				if (b.Contains(origin) || !b.IntersectRay(ray, out d) || d > distance - 1e-3f || (found && d >= hit.distance)) continue;
 				found = true;
-				var point = ray.GetPoint(d);
-				var local = point - b.center;
-				var n = Vector3.zero;
-				float best = float.MaxValue;
-				for (int axis = 0; axis < 3; axis++) {
-					float gap = b.extents[axis] - Mathf.Abs(local[axis]);
-					if (gap < best) { best = gap; n = Vector3.zero; n[axis] = Mathf.Sign(local[axis]); }
-				}
-				hit = new RaycastHit { collider = c, point = point, distance = d, normal = n };
+				hit = new RaycastHit { collider = c, point = ray.GetPoint(d), distance = d };
 			}
 			return found;
 		}
