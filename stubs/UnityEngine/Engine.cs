@@ -117,7 +117,7 @@ namespace UnityEngine
 						if (!s.destroyed) Wake(s);
 		}
 
-		internal static void ActivationChanged(GameObject go, bool wasActive, bool tree = true) {
+		internal static void ActivationChanged(GameObject go, bool wasActive) {
 			if (!wasActive && go.activeInHierarchy) WakeTree(go);
 			if (wasActive && !go.activeInHierarchy)
 				coroutines.RemoveAll(c => !c.owner.gameObject.activeInHierarchy);
@@ -159,10 +159,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation) {
 			var srcGo = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			bool wasBuilding = building;
-			building = true;
 			var copy = CopyTree(srcGo.transform, null, map);
-			building = wasBuilding;
 			copy.name = srcGo.name + "(Clone)";
 			foreach (var pair in map.ToList())
 				if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
@@ -386,9 +383,7 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.pendingLoad = name; }
 		public static void LoadLevel(int index) { if (index >= 0 && index < Engine.sceneOrder.Count) LoadLevel(Engine.sceneOrder[index]); }
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return levelName != null && Engine.scenes.ContainsKey(levelName); }
-		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < Engine.sceneOrder.Count; }
 		public static float GetStreamProgressForLevel(string levelName) { return CanStreamedLevelBeLoaded(levelName) ? 1f : 0f; }
-		public static float GetStreamProgressForLevel(int levelIndex) { return CanStreamedLevelBeLoaded(levelIndex) ? 1f : 0f; }
 	}
 
 	public static class Debug
@@ -397,16 +392,11 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Host.Log("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Host.Log("Error: " + message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	/// <summary>No editor here: gizmo calls draw nothing.</summary>
 	public static class Gizmos
 	{
-		public static Color color { get; set; }
 		public static void DrawIcon(Vector3 center, string name) { }
 		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
 		public static void DrawLine(Vector3 from, Vector3 to) { }

@@ -100,8 +100,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return now.Contains(key) && !last.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !now.Contains(key) && last.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 		public static bool anyKeyDown { get { return now.Any(k => !last.Contains(k)); } }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
@@ -115,19 +113,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>The scripts name only letter keys ("a", "d").</summary>
 		static KeyCode KeyFromName(string name) {
-			if (name.Length == 1) return (KeyCode)char.ToLowerInvariant(name[0]);
-			switch (name) {
-				case "space": return KeyCode.Space;
-				case "return": return KeyCode.Return;
-				case "escape": return KeyCode.Escape;
-				case "left shift": return KeyCode.LeftShift;
-				case "up": return KeyCode.UpArrow;
-				case "down": return KeyCode.DownArrow;
-				case "left": return KeyCode.LeftArrow;
-				case "right": return KeyCode.RightArrow;
-				default: throw new ArgumentException("Input Key named: " + name + " is unknown");
-			}
+			if (name.Length != 1) throw new ArgumentException("Input Key named: " + name + " is unknown");
+			return (KeyCode)char.ToLowerInvariant(name[0]);
 		}
 
 		public static float GetAxis(string name) { return GetAxisRaw(name); }

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -75,7 +74,7 @@ namespace UnityEngine
 			var all = transform.SelfAndDescendants().Select(t => t.gameObject).ToList();
 			var was = all.Select(g => g.activeInHierarchy).ToList();
 			foreach (var g in all) g.activeSelf = state;
-			for (int i = 0; i < all.Count; i++) Engine.ActivationChanged(all[i], was[i], false);
+			for (int i = 0; i < all.Count; i++) Engine.ActivationChanged(all[i], was[i]);
 		}
 
 		public bool CompareTag(string t) { return tag == t; }
@@ -138,7 +137,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
@@ -176,11 +174,10 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			var m = Engine.Methods(GetType(), methodName).FirstOrDefault();
+		public Coroutine StartCoroutine(string methodName) {
+			var m = Engine.Methods(GetType(), methodName).FirstOrDefault(x => x.GetParameters().Length == 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 	}
 
@@ -279,7 +276,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
