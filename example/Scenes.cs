@@ -85,9 +85,9 @@ public static class Scenes
 		var music = Add<MenuMusic>(cam.gameObject);
 		music.musicMasterVolume = 1f;
 		music.musicPieces = new[] {
-			Source(cam.gameObject, Host.Clip("MenuIntro", 352800 / 44100f)),
-			Source(Obj("Groove", Vector3.zero, cam.transform), Host.Clip("MenuGroove", 352800 / 44100f)),
-			Source(Obj("Theme", Vector3.zero, cam.transform), Host.Clip("MenuTheme", 1323000 / 44100f))
+			Source(cam.gameObject, Host.Clip("MenuIntro", 352800 / 44100f + 0.5f)),
+			Source(Obj("Groove", Vector3.zero, cam.transform), Host.Clip("MenuGroove", 352800 / 44100f + 0.5f)),
+			Source(Obj("Theme", Vector3.zero, cam.transform), Host.Clip("MenuTheme", 1323000 / 44100f + 0.5f))
 		};
 
 		var managerGo = Obj("MainMenuManager", Vector3.zero);

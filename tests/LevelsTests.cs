@@ -20,12 +20,11 @@ public class LevelsTests : EngineTest
 
 	/// <summary>Registers and loads the example's first level under a scene name, with extra objects.</summary>
 	static void Level(string scene, System.Action extra = null) {
-		Host.Register(scene, () => { RenderSettings.ambientLight = Ambient; Scenes.Level1a(); if (extra != null) extra(); });
+		Host.Register(scene, () => { Scenes.Level1a(); if (extra != null) extra(); });
 		Load(scene);
 	}
 	static void Load(string scene) { Host.Load(scene); Host.Step(2); }
 	static T Lvl<T>() where T : LevelGameManager {
-		RenderSettings.ambientLight = Ambient;
 		Scenes.Obj("Ground", new Vector3(0f, -5f, 0f)).AddComponent<BoxCollider>().size = new Vector3(4000f, 10f, 4000f);
 		Scenes.FollowCamera(Scenes.Dog(Vector3.zero));
 		var go = Scenes.Obj("GameManager", Vector3.zero);
@@ -440,7 +439,7 @@ public class LevelsTests : EngineTest
 	public void J39_DeveloperTools_CheatsCountersAndProbes() {
 		Level("Level1a", () => {
 			var fps = Scenes.Obj("FPSCounter", Vector3.zero);
-			fps.AddComponent<GUIText>().material = new Material((Shader)null);
+			fps.AddComponent<GUIText>();
 			fps.AddComponent<FPS>();
 			Scenes.Obj("KeyCodeTest", Vector3.zero).AddComponent<GUIText>().gameObject.AddComponent<KeyCodeTest>();
 			var yell = Scenes.Obj("Yeller", new Vector3(800f, 100f, 800f));

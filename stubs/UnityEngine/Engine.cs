@@ -350,6 +350,7 @@ namespace UnityEngine
 			Application.loadedLevelName = name;
 			Application.loadedLevel = sceneOrder.IndexOf(name);
 			Time.timeSinceLevelLoad = 0f;
+			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 			Host.Log("Loaded scene " + name);
 			building = true;
 			try { build(); } finally { building = false; }

@@ -131,14 +131,6 @@ namespace UnityEngine
 			st.enabled = true;
 			Fade(st, 1f, fadeLength);
 		}
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-		public void Blend(string animation, float targetWeight, float fadeLength) {
-			var st = this[animation];
-			if (st == null) return;
-			st.enabled = true;
-			Fade(st, targetWeight, fadeLength);
-		}
 		public void Stop() { foreach (var s in states) StopState(s); }
 		public void Stop(string name) { var s = this[name]; if (s != null) StopState(s); }
 
@@ -332,7 +324,7 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 		public int fontSize;
-		public Material material;
+		public Material material = new Material((Shader)null);
 	}
 
 	public class GUITexture : Behaviour

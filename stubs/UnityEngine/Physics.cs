@@ -120,7 +120,6 @@ namespace UnityEngine
 			}
 		}
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode) {
 			var d = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
 			float falloff = explosionRadius > 0f ? 1f - Mathf.Clamp01(d.magnitude / explosionRadius) : 1f;
@@ -210,7 +209,7 @@ namespace UnityEngine
 
 		/// <summary>Each fixed step: enter, stay and exit messages for overlapping pairs where one is a trigger, and collisions where one has a Rigidbody.</summary>
 		internal static void Simulate() {
-			var all = All();
+			var all = All().Where(c => !(c is CharacterController cc) || cc.detectCollisions).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++) {
@@ -255,22 +254,13 @@ namespace UnityEngine
 			return found;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Cast(origin, direction, 0f, out h, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Cast(origin, direction, 0f, out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Cast(origin, direction, 0f, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, 0f, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Cast(origin, direction, 0f, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Cast(origin, direction, 0f, out hitInfo, distance, layerMask); }
-		public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance); }
 		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, distance, layerMask); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
 
-		public static bool SphereCast(Ray ray, float radius) { RaycastHit h; return Cast(ray.origin, ray.direction, radius, out h, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool SphereCast(Ray ray, float radius, float distance) { RaycastHit h; return Cast(ray.origin, ray.direction, radius, out h, distance, DefaultRaycastLayers); }
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance) { return Cast(ray.origin, ray.direction, radius, out hitInfo, distance, DefaultRaycastLayers); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) {
