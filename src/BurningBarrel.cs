@@ -23,8 +23,8 @@ public class BurningBarrel : MonoBehaviour {
 			closeToStickLighter = true;
 		}
 		
-		// Assumes any object entering here carries a StickLighter once the lighter has been near.
-		if (closeToStickLighter && other.gameObject.GetComponent<StickLighter>().pickedUp && other.gameObject.GetComponent<StickLighter>().isBurning) 
+		// Only an object carrying a StickLighter lights the barrel once the lighter has been near.
+		if (closeToStickLighter && other.gameObject.GetComponent<StickLighter>() != null && other.gameObject.GetComponent<StickLighter>().pickedUp && other.gameObject.GetComponent<StickLighter>().isBurning)
 		{
 			other.gameObject.GetComponent<GlowControl>().Glow(false);
 			

@@ -31,11 +31,10 @@ public class ChangeSceneTrigger : MonoBehaviour {
 	}
 
 	void OnTriggerEnter(Collider other) {
-		if(other.tag == "Player") {
+		if(other.tag == "Player" && this.tag != "Manager") {
 			Lumos.Event("Completed "+Application.loadedLevelName, Time.timeSinceLevelLoad);
 
-			// Retagging this object leaves the Player check unchanged, so it does not by itself
-			// stop a second entry.
+			// Retagging this object makes the check above fail on a second entry.
 			this.tag = "Manager"; // make sure can only be triggered once
 
 			if(Application.loadedLevelName == "Level1b") {

@@ -38,6 +38,7 @@ public class FadeScene : MonoBehaviour {
 			// fade out...
 			if (fadeDelta > 0 && alphaFadeValue >= 1) {
 				Notify("OnFadedOut");
+				isFading = false;
 
 				// load next level, if asked fo...
 				if (nextScene != null) {

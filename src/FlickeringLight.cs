@@ -66,7 +66,7 @@ public class FlickeringLight : MonoBehaviour {
         spawnTime = Time.time;
         isOn = true;
         lightSource.intensity = 0;
-        nextOff = UnityEngine.Random.Range(minFrequencyInSec, maxFrequencyInSec);
+        nextOff = Time.time + UnityEngine.Random.Range(minFrequencyInSec, maxFrequencyInSec);
 	}
 	
 	// Update is called once per frame
@@ -100,7 +100,7 @@ public class FlickeringLight : MonoBehaviour {
             if (lightSource.intensity >= maxIntensity)
             {
                 startSlow = false;
-                nextOff = UnityEngine.Random.Range(minFrequencyInSec, maxFrequencyInSec);
+                nextOff = Time.time + UnityEngine.Random.Range(minFrequencyInSec, maxFrequencyInSec);
             }
         }
 
@@ -110,7 +110,7 @@ public class FlickeringLight : MonoBehaviour {
             // light does not go dark mid-fade. The lerp overwrites it next frame.
             if (startSlow)
             {
-                lightSource.intensity += UnityEngine.Random.Range(-1, 1) * fadeUpFactor;
+                lightSource.intensity += UnityEngine.Random.Range(-1f, 1f) * fadeUpFactor;
             }else
             {
                 lightSource.intensity = 0;

@@ -23,5 +23,7 @@ public class GlowControl : MonoBehaviour {
 	
 	public void Glow(bool b){
 		glow = b;
+		if (glow && glowingMaterial != null)
+			renderer.material = glowingMaterial;
 	}
 }

@@ -45,7 +45,8 @@ public class IngameMenuManager : SingletonMonoBehaviour<IngameMenuManager> {
 		if (Screen.fullScreen != lastFullscreenState)
 		{
 			lastFullscreenState = Screen.fullScreen;
-			fullscreenToggler.isFullScreen = Screen.fullScreen;
+			if (fullscreenToggler != null)
+				fullscreenToggler.isFullScreen = Screen.fullScreen;
 			SetFullscreenText();
 		}
 	}
@@ -150,7 +151,7 @@ public class IngameMenuManager : SingletonMonoBehaviour<IngameMenuManager> {
 	}
 	
 	void SetFullscreenText () {
-		if (fullscreenToggler == null)
+		if (fullscreenToggler == null || ingameMenuItemsGameObject == null)
 			return;
 		
 		if (fullscreenToggler.isFullScreen) {

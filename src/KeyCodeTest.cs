@@ -2,6 +2,8 @@ using UnityEngine;
 public class KeyCodeTest : MonoBehaviour {
     void Awake()
     {
+        if (!guiText)
+            return;
         guiText.text = "KeyCode: None";
         // For a GUIText, x and y are viewport fractions, so 0.5 centres the text.
         transform.position = new Vector3(0.5f, 0.5f, 0.5f);

@@ -166,7 +166,7 @@ public class Level1GameManager : LevelGameManager
 				doorSound.Play();
 			}
 			// MEOW for 1b
-			if(Application.loadedLevelName == "Level1b") {
+			else if(Application.loadedLevelName == "Level1b") {
 				// Play Narration
 				GameObject narration = GameObject.Find("NarrationTriggerThereWasNo");
 				if(narration != null) {
@@ -176,13 +176,8 @@ public class Level1GameManager : LevelGameManager
 				doorSound.volume = doorMasterVolume;
 				doorSound.Play();
 			}
-			// This second level check always plays a clip, so in Level1c the quieter clip set
-			// above is replaced at full doorMasterVolume, and in Level1b clip 0 is played again.
-			if(Application.loadedLevelName == "Level1c") {
-				doorSound.clip = doorSounds[1];
-				doorSound.volume = doorMasterVolume;
-				doorSound.Play();
-			} else {
+			// Any other level plays clip 0 at full doorMasterVolume.
+			else {
 				doorSound.clip = doorSounds[0];
 				doorSound.volume = doorMasterVolume;
 				doorSound.Play();

@@ -344,15 +344,15 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
             {
                 GodMode();
             }
-            else if (Input.GetKey(KeyCode.F9) && Input.GetKeyDown(KeyCode.Alpha2))
+            else if (Input.GetKey(KeyCode.F9) && Input.GetKeyDown(KeyCode.Alpha2) && SingletonMonoBehaviour<LevelGameManager>.Instance is Level1GameManager)
             {
                 ((Level1GameManager)SingletonMonoBehaviour<LevelGameManager>.Instance).FoodItemEaten("ChickenLeg", 1);
             }
-            else if (Input.GetKey(KeyCode.F9) && Input.GetKeyDown(KeyCode.Alpha1))
+            else if (Input.GetKey(KeyCode.F9) && Input.GetKeyDown(KeyCode.Alpha1) && SingletonMonoBehaviour<LevelGameManager>.Instance is Level1GameManager)
             {
                 ((Level1GameManager)SingletonMonoBehaviour<LevelGameManager>.Instance).FoodItemEaten("RussianMeatPie", 1);
             }
-            else if (Input.GetKey(KeyCode.F7))
+            else if (Input.GetKey(KeyCode.F7) && !isShowingEstablishingShow)
             {
                 StartCoroutine(ShowEstablishingShot());
             }

@@ -43,6 +43,9 @@ public class MenuMusic : MonoBehaviour {
 	{
 		if(fadeTimerBool)
 		{
+			// The master volume fades too, so a piece that starts during the fade starts faded.
+			if(musicMasterVolume > 0.0f)
+				musicMasterVolume -= 0.0025f;
 			foreach(AudioSource source in musicPieces)
 			{
 				if(source.volume > 0.0f)

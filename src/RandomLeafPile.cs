@@ -44,7 +44,7 @@ public class RandomLeafPile : MonoBehaviour
 			// reset the mesh
 			mesh.vertices = originalVertices;
 			mesh.normals = originalNormals;
-			CreateLeafPile(originalVertices);
+			CreateLeafPile((Vector3[])originalVertices.Clone());
 		}
 	}
 
@@ -58,16 +58,13 @@ public class RandomLeafPile : MonoBehaviour
 			// A vertex has >=n chance of spawning a leaf
 			for (int j = 0; j <= Mathf.Ceil(density); j++)
 			{
-				// A value in [0, density] never exceeds ceil(density), so this test always passes.
-				if(Random.Range (0.0f,density) <= Mathf.Ceil(density))
+				// Leaf j spawns with chance density - j, so a vertex gets density leaves on average.
+				if(Random.Range (0.0f,1.0f) < density - j)
 				{
 					Vector3 displacement = new Vector3(Random.Range(minDisplacement.x, maxDisplacement.x), Random.Range(minDisplacement.y, maxDisplacement.y), Random.Range(minDisplacement.z, maxDisplacement.z));
-					// Displacements add up across the inner loop, so each leaf sits further from
-					// the vertex than the one before.
-					theVertices[i] += displacement;
-					// Places leaves by position and scale only; the pile's rotation is not
-					// applied.
-					GameObject newLeaf = (GameObject)Instantiate(leafNode, new Vector3(transform.position.x + transform.localScale.x * theVertices[i].x, transform.position.y + theVertices[i].y * transform.localScale.y, transform.position.z + theVertices[i].z * transform.localScale.z), Random.rotation);
+					// Each leaf is displaced from the original vertex, so leaves scatter around it.
+					theVertices[i] = originalVertices[i] + displacement;
+					GameObject newLeaf = (GameObject)Instantiate(leafNode, transform.TransformPoint(theVertices[i]), Random.rotation);
 					newLeaf.transform.parent = this.transform;
 					newLeaf.isStatic = true;
 					float size = Random.Range (minLeafSize, maxLeafSize);

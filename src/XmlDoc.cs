@@ -99,7 +99,9 @@ internal class XmlDoc : SmallXmlParser , SmallXmlParser.IContentHandler {
 	}
 	
 	public void OnEndElement(string name) {
-		current = (XmlNode)stack.Pop();
+		stack.Pop();
+		if(stack.Count > 0)
+			current = (XmlNode)stack.Peek();
 	}
 	
 	/// <summary>

@@ -53,8 +53,9 @@ public class keyboardMenuSelection : MonoBehaviour
             this.textContainer[this.indexCounter].renderer.material.color = Color.green;
             base.transform.GetComponent<moveCamera>().SetCamera(this.pointContainer[4]);
         }
-        // The current entry is re-highlighted every frame.
-        this.textContainer[this.indexCounter].renderer.material.color = Color.red;
+        // The current entry is re-highlighted every frame, unless it was confirmed green.
+        if (this.textContainer[this.indexCounter].renderer.material.color != Color.green)
+            this.textContainer[this.indexCounter].renderer.material.color = Color.red;
         this.textContainer[this.indexCounter].fontSize = 140;
     }
 

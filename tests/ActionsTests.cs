@@ -265,6 +265,14 @@ public class ActionsTests : EngineTest
 		Click();
 		Assert.True(stick.pickedUp && stick.audio.isPlaying);
 		Assert.Same(bone, stick.transform.parent);
+		var start = dog.transform.position;
+		foreach (var z in new[] { 330f, 400f }) {
+			dog.transform.position = new Vector3(0f, 0f, z);
+			Host.Step(2);
+		}
+		dog.transform.position = start;
+		Host.Step(2);
+		Assert.Empty(Host.Faults);
 		Walk(KeyCode.W, 1f);
 		Assert.True(stick.isBurning);
 		Assert.NotNull(stick.transform.Find("StickFlame(Clone)"));

@@ -408,7 +408,7 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 		Assert.Equal(0.5f, sputnik.intensity);
 		Assert.Equal(10, breath.particleCount);
 		Assert.False(smoke.particleSystem.isPlaying);
-		Assert.Equal(8, pile.transform.childCount);
+		Assert.Equal(4, pile.transform.childCount);
 		Assert.All(pile.transform.Cast<Transform>(), l => Assert.InRange(l.localScale.x, 0.1f, 0.5f));
 		Host.Step(5);
 		Assert.Equal(0.2f + Mathf.PingPong(Time.time * 4f, 0.4f), park.renderer.material.GetColor("_TintColor").r, 4);
@@ -418,6 +418,10 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 		Host.Run(1.2f);
 		Assert.True(smoke.particleSystem.isPlaying);
 		Assert.Same(dull, rock.renderer.material);
+		rock.GetComponent<GlowControl>().Glow(true);
+		Host.Step();
+		Assert.Equal(1f + Mathf.PingPong(Time.time * 2f, 3f), rock.renderer.material.GetFloat("_RimPower"), 4);
+		Assert.NotSame(dull, rock.renderer.material);
 		Assert.Equal(40, breath.particleCount);
 		Assert.Equal(2f, inner.maxSize);
 		Assert.False(torch.GetComponent<FlickeringLight>().startSlow);
@@ -490,18 +494,33 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 	}
 
 	[Fact]
-	public void RandomLeafPile_DisplacedUvs_TakeVFromTheZSizeAndReachTheMesh() {
-		GameObject pile = null;
+	public void RandomLeafPile_DisplacedOnceFromTheOriginals_OnTheTurnedPile_DensityAsChance() {
+		GameObject pile = null, sparse = null;
 		Host.Load("Park", () => {
-			pile = Obj("Leaves", Vector3.zero, typeof(MeshFilter), typeof(RandomLeafPile));
+			pile = Obj("Leaves", new Vector3(10, 0, 0), typeof(MeshFilter), typeof(RandomLeafPile));
+			pile.transform.rotation = Quaternion.Euler(0, 90, 0);
 			pile.GetComponent<MeshFilter>().sharedMesh = Square();
 			var p = pile.GetComponent<RandomLeafPile>();
 			p.leafNode = Host.Prefab("Leaf"); p.displaceVertices = true; p.minDisplacement = p.maxDisplacement = new Vector3(1, 0, 2);
+			p.density = 2f;
+			sparse = Obj("Sparse", Vector3.zero, typeof(MeshFilter), typeof(RandomLeafPile));
+			sparse.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[200] };
+			sparse.GetComponent<RandomLeafPile>().leafNode = Host.Prefab("Leaf");
+			sparse.GetComponent<RandomLeafPile>().density = 0.5f;
 		});
 		Host.Step();
 		var mesh = pile.GetComponent<MeshFilter>().mesh;
-		Assert.Equal(new Vector3(6, 0, 6), mesh.vertices[3]);
-		Assert.Equal(Square().vertices.Select(v => new Vector2((v.x + 2) / 4f, (v.z + 4) / 2f)), mesh.uv);
+		var displaced = Square().vertices.Select(v => v + new Vector3(1, 0, 2)).ToArray();
+		Assert.Equal(displaced, mesh.vertices);
+		Assert.Equal(Square().vertices.Select(v => new Vector2((v.x + 1) / 4f, (v.z + 2) / 2f)), mesh.uv);
+		Assert.All(displaced.SelectMany(v => new[] { v, v }).Zip(pile.transform.Cast<Transform>()), p => Assert.True(Vector3.Distance(pile.transform.TransformPoint(p.First), p.Second.position) < 0.01f));
+		Assert.InRange(sparse.transform.childCount, 60, 140);
+		for (int i = 0; i < 2; i++) {
+			pile.GetComponent<RandomLeafPile>().reSimulate = true;
+			Host.Step(2);
+		}
+		Assert.Equal(displaced, mesh.vertices);
+		Assert.Equal(8, pile.transform.childCount);
 	}
 
 	[Fact]

@@ -264,8 +264,11 @@ public class LevelsTests : EngineTest
 		Assert.Single(Events, e => e == "Activated door: DoorEvent2");
 		Assert.False(other.collider.enabled);
 		Host.Run(1f);
-		Put(At("ChangeSceneTrigger"));
-		Assert.Contains("Completed Level1a", Events);
+		var exit = At("ChangeSceneTrigger");
+		Put(exit);
+		Put(Vector3.zero);
+		Put(exit);
+		Assert.Single(Events, e => e == "Completed Level1a");
 		Host.Run(1f);
 		Assert.InRange(Get<AudioSource>("Music").volume, 0.8f, 0.9f);
 		Assert.Contains(Host.Drawn, d => d.texture != null && d.texture.name == "Black" && d.color.a > 0.4f);

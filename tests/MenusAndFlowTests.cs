@@ -95,6 +95,7 @@ public class MenusAndFlowTests : EngineTest
 		Assert.NotNull(Label("0%"));
 		Assert.Equal(new[] { "OnFadingIn", "OnFadedIn", "OnFadingOut", "OnFadedOut" }, player.got.Distinct());
 		Assert.Equal(player.got, manager.got);
+		Assert.Single(player.got, "OnFadedOut");
 		Host.Register("Next", () => {
 			var s = Obj("Fader", Vector3.zero, typeof(SimpleFader)).GetComponent<SimpleFader>();
 			s.fadeSpeed = 0.5f;
