@@ -68,9 +68,10 @@ public class BoxRatDisable : MonoBehaviour {
 			if(rat != null)
 			{
 				SteerForEvasion steerScript = rat.GetComponent<SteerForEvasion>();
-				// Moving the box out restores evasion weight 20 and max speed 200, and makes the
-				// rats uneatable again.
+				// Moving the box out restores evasion weight 20, the prefab's obstacle repulsion
+				// weight and max speed 200, and makes the rats uneatable again.
 				steerScript.Weight = 20;
+				rat.GetComponent<SteerForSphericalObstacleRepulsion>().Weight = ratScript.ratSpawner.GetComponent<RatSpawner>().ratObject.GetComponent<SteerForSphericalObstacleRepulsion>().Weight;
 				rat.GetComponent<AutonomousVehicle>().MaxSpeed = 200;
 				rat.BroadcastMessage("SetBoxNotInPlace", SendMessageOptions.RequireReceiver);
 				rat.BroadcastMessage("SetUnEatable", SendMessageOptions.RequireReceiver);

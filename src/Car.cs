@@ -55,8 +55,9 @@ public class Car : MonoBehaviour {
 			Vector3 newPosition      = other.collider.transform.position + Vector3.up * 400 + Vector3.right * 100 + Vector3.back * 400;
 			Quaternion newRotation   = Quaternion.LookRotation( other.collider.transform.position - newPosition );
 			
-			StartCoroutine( cameraController.FlyTo( newPosition, newRotation, 1f, 0.01f, Interpolate.EaseType.EaseInOutExpo ) );
-			StartCoroutine(SingletonMonoBehaviour<LevelGameManager>.Instance.PlayerDieAfter( 8f )); // Restart level after a leeetle while...
+			// Run on the camera and the manager, so a car destroyed soon after does not stop them.
+			cameraController.StartCoroutine( cameraController.FlyTo( newPosition, newRotation, 1f, 0.01f, Interpolate.EaseType.EaseInOutExpo ) );
+			SingletonMonoBehaviour<LevelGameManager>.Instance.StartCoroutine(SingletonMonoBehaviour<LevelGameManager>.Instance.PlayerDieAfter( 8f )); // Restart level after a leeetle while...
 		}
 	}
 }

@@ -534,7 +534,7 @@ public class CharAnim : MonoBehaviour {
 				sniffFromIdle.normalizedTime = 0;
 				ResetAllWeights(sniffFromIdle.name);
 				playedSniffIdle = true;
-			} else {
+			} else if(sniffFromIdle.normalizedTime > 1f) {
 				ResetAllWeights(sniffIdle.name);
 			}
 			// Sniffing holds off the sit and the idle bark or roll.

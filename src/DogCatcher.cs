@@ -93,8 +93,11 @@ public class DogCatcher : MonoBehaviour
 		visionAngle = normalVisionAngle;
 		agent.speed = normalSpeed;
 
-		head = GameObject.Find("Dogcatcher_HeadCtrl");
-		spotlight = GameObject.Find("Spotlight");
+		// His own head and spotlight, so each catcher in a scene sees and lights from his own.
+		foreach(Transform t in GetComponentsInChildren<Transform>()) {
+			if(t.name == "Dogcatcher_HeadCtrl") head = t.gameObject;
+			if(t.name == "Spotlight") spotlight = t.gameObject;
+		}
 
 		CalculateSpotlightAngle();
 
@@ -220,9 +223,9 @@ public class DogCatcher : MonoBehaviour
 				agent.ResetPath();
 			}
 
-			// Moving less than notMovingThreshold per second while seeing the dog counts as being
+			// Moving less than notMovingThreshold per second while chasing the dog counts as being
 			// stuck, e.g. against a wall; he turns to the dog and turns angry.
-			if(Vector3.Distance(lastAgentPosition, transform.position) < notMovingThreshold * Time.deltaTime)
+			if((state == DogCatcherState.SeesDog || state == DogCatcherState.Angry) && Vector3.Distance(lastAgentPosition, transform.position) < notMovingThreshold * Time.deltaTime)
 			{
 				// the dog catcher if hitting his head at a wall
 				Vector3 d = dog.transform.position - transform.position;

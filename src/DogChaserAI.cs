@@ -378,9 +378,8 @@ public class DogChaserAI : MonoBehaviour
 		
 		if(inSmack == true)
 		{
-			// A new empty GameObject is made on every step in a smack; it is destroyed after 3
-			// seconds unless replaced by the splash.
-			GameObject temp = new GameObject();
+			// One splash per smack, destroyed after 3 seconds.
+			GameObject temp;
 			if(spawnedSplash != true)
 			{
 				temp = (GameObject)Instantiate( 
@@ -392,10 +391,10 @@ public class DogChaserAI : MonoBehaviour
 				temp.transform.parent = targetSphere.transform;
 				
 				spawnedSplash = true;
+				Destroy(temp,3);
 			}
 			
 			targetSphere.GetComponent<DeathZone>().isDeadly = true;
-			Destroy(temp,3);
 			dogAudio.Hit();
 		}
 		else
@@ -425,14 +424,15 @@ public class DogChaserAI : MonoBehaviour
 		{
 			return;
 		}	
-		// Starts the coroutine every step while the condition holds, so several PerformSmack runs
-		// can overlap.
+		// Starts the coroutine only while no smack is under way, so PerformSmack runs never
+		// overlap.
 		if(distanceHealth == smackDistance && smackInitiated == true)
 		{
 			goingCloser = false;
 			goingAway = false;
 			smackInitiated = true;
-			StartCoroutine("PerformSmack");
+			if(smacking == false)
+				StartCoroutine("PerformSmack");
 			
 			if(didSmack == true)
 			{
@@ -452,7 +452,8 @@ public class DogChaserAI : MonoBehaviour
 			{
 				goingCloser = false;
 				zDistanceFromPlayer = smackDistance;
-				StartCoroutine("PerformSmack");	
+				if(smacking == false)
+					StartCoroutine("PerformSmack");	
 			}
 		}
 		
@@ -544,6 +545,7 @@ public class DogChaserAI : MonoBehaviour
 	{
 		verticalSpeed = CalculateJumpVerticalSpeed(jumpApexHeight);
 		jumping = true;
+		playedJump = false;
 		// The first step is applied here so yPosition is above ground, or ApplyGravity would
 		// cancel the jump at once.
 		yPosition += verticalSpeed;

@@ -68,7 +68,7 @@ public class DogChaserAudio : MonoBehaviour {
 	//Play the sound if dog chaser gets defeated
 	public void Crashed(){
 		//Plays a random sound, and stops the last sound. Incase he is already saying something.
-		ranSound = Random.Range(4,5);
+		ranSound = Random.Range(4,6);
 		
 		//Sets the sound to the determined value
 		dcSound.clip = dcSounds[ranSound];

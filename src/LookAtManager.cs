@@ -48,10 +48,12 @@ public class LookAtManager : MonoBehaviour {
 			LookInFrontOfPlayer();
 		}
 
-		// The camera point becomes the target only when no interesting object is set.
-		// LookInFrontOfPlayer sets the target in either case.
+		// The camera point becomes the target when no interesting object is set; otherwise the
+		// object does, unless the camera is turned too far and the head looks in front.
 		if(interestingObject == null){
 			headLook.target = transform.position;
+		} else if(angle < maxAngle){
+			headLook.target = interestingObject.transform.position;
 		}
 
 

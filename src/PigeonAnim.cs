@@ -171,9 +171,8 @@ public class PigeonAnim : MonoBehaviour
 			}
 		}
 
-		// Take-off fires on a climbing velocity. While still grounded this starts a new DoTakeOff
-		// coroutine every frame until a DoTakeOff that has started its sound or skipped it sets
-		// inAir.
+		// Take-off fires on a climbing velocity. DoTakeOff blocks the animation updates until its
+		// takeoffTime has passed, so only one runs.
 		if (speed > 0.2f && direction.y > 0.2f && !inAir) {
 			StartCoroutine("DoTakeOff");
 			return; //Fly away, we're done here!
@@ -231,6 +230,7 @@ public class PigeonAnim : MonoBehaviour
 
 	IEnumerator DoTakeOff ()
 	{
+		blocked = true;
 		//I guess this is pretty hardsetted ..
 		if (pigeonSound != null){
 
@@ -272,11 +272,12 @@ public class PigeonAnim : MonoBehaviour
 		hasTakenOff = false;
 		wander.Weight = 0f;
 
-		parentObject.transform.Rotate (0f, parentObject.transform.rotation.y, parentObject.transform.rotation.z);
+		parentObject.transform.rotation = Quaternion.Euler (0f, parentObject.transform.eulerAngles.y, parentObject.transform.eulerAngles.z);
 	}
 
 	IEnumerator IdleBlock ()
 	{
+		idleBlocked = true;
 		if (pigeonSound != null){
 				
 			if (pigeonSound.enabled && !pigeonSound.isPlaying && soundTimer < 0)  {
@@ -298,7 +299,6 @@ public class PigeonAnim : MonoBehaviour
 			}
 		}
 		
-		idleBlocked = true;
 		// Holds the current idle clip for 2 to 7 whole seconds before another is chosen.
 		yield return new WaitForSeconds(Random.Range(2,8));
 		
@@ -307,6 +307,7 @@ public class PigeonAnim : MonoBehaviour
 
 	IEnumerator WalkBlock ()
 	{
+		walkBlocked = true;
 		if (pigeonSound != null){
 				
 			if (pigeonSound.enabled && !pigeonSound.isPlaying && soundTimer < 0)  {
@@ -326,7 +327,6 @@ public class PigeonAnim : MonoBehaviour
 			}
 		}
 		
-		walkBlocked = true;
 		yield return new WaitForSeconds(Random.Range(2,8));
 		
 		walkBlocked = false;

@@ -26,14 +26,6 @@ public class RatSpawner : MonoBehaviour
 	// Instancing Rats:
 	void Spawn()
 	{
-		//The object spawned should not wander right away, but on retract from player:
-		if (!ratsWander) {
-			// Changes the prefab itself, so every instance made from it below inherits a zero
-			// wander weight.
-			SteerForWander wander = ratObject.GetComponent<SteerForWander>();
-			wander.Weight = 0f;
-		} //else wandering is on
-		
 		//Setting the options on the parentobject to minimize operations:
 		RandomizeStartPosition randomizeStart = ratObject.GetComponent<RandomizeStartPosition>();
 		randomizeStart.Radius = spawnRadius; //Bounds of the collider
@@ -41,13 +33,20 @@ public class RatSpawner : MonoBehaviour
 		ratObject.transform.position = transform.position;
 		
 		//Spawning with spawnposition fixed around the node
-		GameObject rat = new GameObject();
+		GameObject rat = null;
 		// numberOfRats is a float, so a fractional count rounds up. For example, 2.5 spawns 3
 		// rats.
 		for (int i = 0; i < numberOfRats; i++){
 			
 			//Doing proper objects in the park
 			rat = Instantiate(ratObject) as GameObject;
+			
+			//The object spawned should not wander right away, but on retract from player; the
+			//prefab keeps its wander weight for UnFreezeRats.
+			if (!ratsWander) {
+				SteerForWander wander = rat.GetComponent<SteerForWander>();
+				wander.Weight = 0f;
+			} //else wandering is on
 			
 			randomizeStart = rat.GetComponent<RandomizeStartPosition>();
 			randomizeStart.Radius = spawnRadius; //Bounds of the collider
@@ -128,8 +127,7 @@ public class RatSpawner : MonoBehaviour
 	
 	public void UnFreezeRats()
 	{
-		// Wander weights are restored from the prefab, which Spawn set to 0 when ratsWander is
-		// off.
+		// Wander weights are restored from the prefab, which Spawn leaves as it is.
 		SteerForWander wanderFactor = ratObject.GetComponent<SteerForWander>();
 		
 		//Displaying rats:
@@ -202,7 +200,8 @@ public class RatSpawner : MonoBehaviour
 	{
 		for (int i = 0; i < ratAmount; i++){
 			
-			// Only drops the rats from the list; their GameObjects stay in the scene.
+			// Destroys the most recently spawned rats and drops them from the list.
+			Destroy((GameObject) ratList[ratList.Count-1]);
 			ratList.RemoveAt(ratList.Count-1);
 		}
 	}

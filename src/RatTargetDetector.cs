@@ -65,9 +65,9 @@ public class RatTargetDetector : MonoBehaviour {
 	void OnTriggerStay(Collider collider)
 	{
 
-		// The second block undoes this, so while detectorRunning is true a vehicle in the zone
-		// ends each call at max speed 200.
-		if(collider.GetComponent<AutonomousVehicle>() != null && detectorRunning)
+		// With the detector stopped (a box in place) a vehicle in the zone stops; while it runs,
+		// the vehicle gets max speed 200 again.
+		if(collider.GetComponent<AutonomousVehicle>() != null && !detectorRunning)
 		{
 			AutonomousVehicle speedScript = collider.GetComponent<AutonomousVehicle>();
 			speedScript.MaxSpeed = 0;

@@ -155,6 +155,9 @@ public class TetherDisable : MonoBehaviour
 		if (isEnabled == false)
 			return;
 
+		if (flyUpOnEnter == false)
+			return;
+
 		if (other.tag == "Player") {
 			sentFlying = true;
 			SendFlyingUp();

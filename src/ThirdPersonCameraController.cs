@@ -271,6 +271,9 @@ public class ThirdPersonCameraController : MonoBehaviour
         {
             Debug.LogError("No path to goal node.");
         }
+        // The temporary waypoints go; the pathfinder prunes the dead links to them.
+        UnityEngine.Object.Destroy(tpccWaypointGO);
+        UnityEngine.Object.Destroy(goalWaypointGO);
         yield break;
     }
 

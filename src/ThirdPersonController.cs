@@ -399,6 +399,7 @@ public class ThirdPersonController : MonoBehaviour
 			{
 				// A fast jump skips the anticipation and landing phases in JumpUpdate.
 				jumpOverride = fastJump;
+				hasJumped = false;
 				Jump ();
 			}
 		}

@@ -315,9 +315,13 @@ public class ActionsTests : EngineTest
 
 	[Fact]
 	public void J28_DogCatcher_PatrolsHearsSearchesGivesUpThenSeesChasesAndSmacks() {
-		DogCatcher dc = null;
-		var dog = Level(() => dc = Catcher(new Vector3(150f, 0f, 0f), 0f, new Vector3(0f, 0f, 1400f)));
+		DogCatcher dc = null, other = null;
+		var dog = Level(() => {
+			dc = Catcher(new Vector3(150f, 0f, 0f), 0f, new Vector3(0f, 0f, 1400f));
+			other = Catcher(new Vector3(5000f, 0f, 5000f), 0f, new Vector3(5000f, 0f, 5000f));
+		});
 		var spot = GameObject.Find("Spotlight").GetComponent<Light>();
+		Assert.Equal(80f, other.GetComponentInChildren<Light>().spotAngle);
 		var anim = dc.GetComponent<Animation>();
 		System.Func<DogCatcher.DogCatcherState, float, bool> until = (state, seconds) => {
 			for (float t = 0f; t < seconds && dc.State != state; t += Host.FrameTime) Host.Step();

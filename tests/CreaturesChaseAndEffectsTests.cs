@@ -96,7 +96,38 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 		Assert.All(rats, r => Assert.Equal(15f, r.GetComponent<SteerForTether>().MaximumDistance));
 		Assert.All(rats, r => Assert.True(r.GetComponentInChildren<EatRat>().eatable));
 		Assert.All(rats, r => Assert.Equal("Food", r.transform.Find("Eat").gameObject.tag));
+		rats[0].transform.position = b.transform.position;
+		Host.Step(3);
+		Assert.Equal(0f, rats[0].GetComponent<AutonomousVehicle>().MaxSpeed);
+		box.transform.position = new Vector3(60, 0, -80);
+		Host.Step(2);
+		Assert.Equal(200f, rats[0].GetComponent<AutonomousVehicle>().MaxSpeed);
+		Assert.All(rats, r => Assert.Equal(1f, r.GetComponent<SteerForSphericalObstacleRepulsion>().Weight));
 		Assert.Empty(Host.Faults);
+	}
+
+	[Fact]
+	public void RatSpawner_WithoutWanderTheRatsStillWhileThePrefabKeepsItsWeight_DestroyRatsRemovesThem() {
+		GameObject rat = null;
+		RatSpawner spawner = null;
+		Host.Load("Level1b", () => {
+			rat = Host.Prefab("Rat");
+			rat.AddComponent<SteerForWander>().Weight = 3f;
+			foreach (var t in new[] { typeof(AutonomousVehicle), typeof(SteerForTether), typeof(RandomizeStartPosition) }) rat.AddComponent(t);
+			Anim(Child(rat, "Rat"), "RunCycle");
+			spawner = Obj("RatSpawner", Vector3.zero, typeof(RatSpawner)).GetComponent<RatSpawner>();
+			spawner.ratObject = rat; spawner.numberOfRats = 3; spawner.target = spawner.transform;
+		});
+		Host.Step();
+		var rats = spawner.GetRats().Cast<GameObject>().ToList();
+		Assert.All(rats, r => Assert.Equal(0f, r.GetComponent<SteerForWander>().Weight));
+		Assert.Equal(3f, rat.GetComponent<SteerForWander>().Weight);
+		spawner.UnFreezeRats();
+		Assert.All(rats, r => Assert.Equal(3f, r.GetComponent<SteerForWander>().Weight));
+		spawner.DestroyRats(2);
+		Host.Step();
+		Assert.Equal(1, Count("Rat(Clone)"));
+		Assert.Single(spawner.GetRats());
 	}
 
 	[Fact]
@@ -139,6 +170,10 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 		Assert.All(birds, p => Assert.Equal(0f, p.parentObject.transform.position.y));
 		Assert.True(playing(new[] { "IdleA", "IdleC", "WalkA", "WalkB" }));
 		Assert.Contains(Host.OneShots.Skip(heard), c => c == sounds[3] || c == sounds[4]);
+		nest.flyUpOnEnter = false;
+		dog.transform.position = Vector3.zero;
+		Host.Run(1f);
+		Assert.All(birds, p => Assert.Equal(0f, p.parentObject.transform.position.y));
 		Assert.Empty(Host.Faults);
 	}
 

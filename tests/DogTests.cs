@@ -216,6 +216,15 @@ public class DogTests : EngineTest
 		WalkIntoJump(KeyCode.S, dog);
 		run(2.5f);
 		Near(Vector3.zero, dog.transform.position, 3f);
+		Host.Hold(KeyCode.W); Host.Step(5); Host.Release(KeyCode.W);
+		Host.Press(KeyCode.Space);
+		Assert.True(Until(() => dog.State == ThirdPersonController.CharacterState.Landing));
+		dog.setMoveDirection(Vector3.back);
+		dog.ForceJump();
+		top = 0f;
+		run(2.5f);
+		Assert.InRange(top, 31f, 91f);
+		Near(Vector3.zero, dog.transform.position, 5f);
 		seen.Clear();
 		WalkIntoJump(KeyCode.D, dog);
 		run(1f);
@@ -276,7 +285,7 @@ public class DogTests : EngineTest
 		run(0.5f);
 		Click(1);
 		run(22f);
-		Assert.Equal("IdleIdle Walk Trot IdleIdle SniffIdle IdleIdle BarkIdle IdleIdle IdleSit IdleIdle Roll IdleIdle", string.Join(" ", seen));
+		Assert.Equal("IdleIdle Walk Trot IdleIdle SniffFromIdle SniffIdle IdleIdle BarkIdle IdleIdle IdleSit IdleIdle Roll IdleIdle", string.Join(" ", seen));
 		Assert.Contains(dog.GetComponent<Actions>().aclip.clip.name, new[] { "DogSound4", "DogSound5" });
 		Assert.Empty(Host.Faults);
 	}
@@ -312,6 +321,13 @@ public class DogTests : EngineTest
 		Near(ahead(), head.target, 0.1f);
 		Host.ReleaseMouse(0);
 		Host.Run(0.5f);
+		Assert.Equal(hydrant.transform.position, head.target);
+		var look = dog.GetComponentInChildren<LookAtManager>();
+		look.maxAngle = 0f;
+		Host.Step();
+		Near(ahead(), head.target, 0.1f);
+		look.maxAngle = 85f;
+		Host.Step();
 		Assert.Equal(hydrant.transform.position, head.target);
 		Assert.Empty(Host.Faults);
 	}

@@ -339,7 +339,7 @@ public class LevelsTests : EngineTest
 		Assert.Equal(100f, At("ParkedCar").x, 0);
 		Assert.True(Get<AudioSource>("ParkedCar").isPlaying);
 		dog = Dog;
-		Put(new Vector3(0f, 0f, -300f));
+		Put(new Vector3(0f, 0f, 600f));
 		Host.Run(2f);
 		Assert.False(Controllable);
 		Assert.Equal(0f, dog.GetComponent<CharacterController>().radius);

@@ -156,12 +156,11 @@ namespace UnityEngine
 						}
 					}
 					s.time += dt * s.speed;
+					// As in Unity, a looping or clamped state's time runs on past its length.
 					if (s.length <= 0f) continue;
 					switch (s.Wrap) {
 						case WrapMode.Loop:
 						case WrapMode.PingPong:
-							s.time = Mathf.Repeat(s.time, s.length);
-							break;
 						case WrapMode.ClampForever:
 							break;
 						default:
