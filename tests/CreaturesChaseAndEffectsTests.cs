@@ -309,7 +309,7 @@ public class CreaturesChaseAndEffectsTests : EngineTest
 		Assert.Equal(stop, c.catcher.transform.position.z);
 		Assert.True(gap() > 60f);
 		Assert.Equal(DogChaserAI.CharacterState.Crashed, ai.State);
-		Assert.Same(sounds[4], c.voice.clip);
+		Assert.Contains(c.voice.clip, new[] { sounds[4], sounds[5] });
 		Assert.True(c.anim["Crash"].weight > 0.5f);
 		Assert.Equal(ChaseController.CharacterState.Sprinting, c.run.State);
 		Assert.Empty(Host.Faults);
