@@ -379,10 +379,9 @@ public class DogChaserAI : MonoBehaviour
 		if(inSmack == true)
 		{
 			// One splash per smack, destroyed after 3 seconds.
-			GameObject temp;
 			if(spawnedSplash != true)
 			{
-				temp = (GameObject)Instantiate( 
+				GameObject temp = (GameObject)Instantiate( 
 					splashWater, 
 					targetSphere.gameObject.transform.position,
 					Quaternion.identity

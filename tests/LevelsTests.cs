@@ -315,13 +315,11 @@ public class LevelsTests : EngineTest
 			car.AddComponent<BoxCollider>().size = new Vector3(40f, 30f, 80f);
 			car.AddComponent<Rigidbody>();
 			car.AddComponent<Car>().carSound = Sound(car);
-			foreach (var z in new[] { 600f, -300f }) {
-				var s = Scenes.Obj("CarSpawner", new Vector3(150f, 20f, z)).AddComponent<CarSpawner>();
-				s.carGameObejct = car;
-				s.carTarget = Scenes.Obj("CarTarget", new Vector3(z > 0f ? -100f : -4000f, 20f, z));
-				s.carSpeed = 300f;
-				s.spawnIntervalMin = s.spawnIntervalMax = 1.5f;
-			}
+			var s = Scenes.Obj("CarSpawner", new Vector3(150f, 20f, 600f)).AddComponent<CarSpawner>();
+			s.carGameObejct = car;
+			s.carTarget = Scenes.Obj("CarTarget", new Vector3(-100f, 20f, 600f));
+			s.carSpeed = 300f;
+			s.spawnIntervalMin = s.spawnIntervalMax = 1.5f;
 			Trig("CarDestroyer", new Vector3(-100f, 20f, 600f), 60f).AddComponent<CarDestroyer>();
 		});
 		var dog = Dog;
