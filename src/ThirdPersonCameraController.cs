@@ -47,9 +47,9 @@ public class ThirdPersonCameraController : MonoBehaviour
         // A cull distance of 0 uses the camera's far plane. Only the "RatLayer" layer is culled
         // earlier, at 1000 units. That layer must exist, because NameToLayer returns -1 otherwise
         // and the index throws.
-        float[] array = new float[32];
-        array[LayerMask.NameToLayer("RatLayer")] = 1000f;
-        base.camera.layerCullDistances = array;
+        float[] cullDistances = new float[32];
+        cullDistances[LayerMask.NameToLayer("RatLayer")] = 1000f;
+        base.camera.layerCullDistances = cullDistances;
         // Seeds lastDistance so the first LateUpdate starts at the configured range.
         this.lastDistance = this.cameraDistance;
     }
@@ -62,25 +62,25 @@ public class ThirdPersonCameraController : MonoBehaviour
         {
             return;
         }
-        Vector3 vector = this.target.transform.position;
+        Vector3 targetPosition = this.target.transform.position;
         if (this.lockY)
         {
-            vector.y = this.lockedY;
+            targetPosition.y = this.lockedY;
         }
         // Puts the camera back on its current view line at last frame's distance, so mouse
         // rotation pivots around where the target is now.
-        base.transform.position = vector - this.lastDistance * base.transform.forward;
+        base.transform.position = targetPosition - this.lastDistance * base.transform.forward;
         // The order is rotate, then reset to cameraDistance along the new direction, then ground,
         // then obstacles. Because blocking runs last, its pull-in wins over the ground lift.
-        base.transform.position = this.UpdateRotation(base.transform.position, vector);
-        Vector3 normalized = (vector - base.transform.position).normalized;
-        Vector3 vector2 = vector - this.cameraDistance * normalized;
-        vector2 = this.AvoidGround(vector2, vector);
-        vector2 = this.AvoidBlocking(vector2, vector);
+        base.transform.position = this.UpdateRotation(base.transform.position, targetPosition);
+        Vector3 viewDirection = (targetPosition - base.transform.position).normalized;
+        Vector3 preferredPosition = targetPosition - this.cameraDistance * viewDirection;
+        preferredPosition = this.AvoidGround(preferredPosition, targetPosition);
+        preferredPosition = this.AvoidBlocking(preferredPosition, targetPosition);
         // The blend is deltaTime × cameraSmoothing. At 60 fps and 20 that covers about 0.33 of the
         // gap each frame. At 0.05 s or longer frames it reaches 1 and the camera snaps.
-        base.transform.position = Vector3.Lerp(base.transform.position, vector2, Time.deltaTime * this.cameraSmoothing);
-        base.transform.LookAt(vector);
+        base.transform.position = Vector3.Lerp(base.transform.position, preferredPosition, Time.deltaTime * this.cameraSmoothing);
+        base.transform.LookAt(targetPosition);
         // A click recaptures a freed cursor, but not while the game is paused.
         if (Input.GetKeyDown(KeyCode.Mouse0) && !Screen.lockCursor && !SingletonMonoBehaviour<LevelGameManager>.Instance.Paused)
         {
@@ -88,90 +88,90 @@ public class ThirdPersonCameraController : MonoBehaviour
         }
         // Measured after smoothing, so the next frame starts from the actual distance rather than
         // the preferred one.
-        this.lastDistance = Vector3.Distance(vector, base.transform.position);
+        this.lastDistance = Vector3.Distance(targetPosition, base.transform.position);
     }
 
     private Vector3 UpdateRotation(Vector3 cameraPosition, Vector3 targetPosition)
     {
-        float axis = Input.GetAxis("Mouse X");
-        float num = Input.GetAxis("Mouse Y");
+        float mouseX = Input.GetAxis("Mouse X");
+        float mouseY = Input.GetAxis("Mouse Y");
         if (this.invertYaxis)
         {
-            num *= -1f;
+            mouseY *= -1f;
         }
         this.timeDiff += Time.deltaTime;
         // Degrees this frame = axis × sensitivity × (multiplier + adjustment × adjustability) /
         // 100. The defaults give 200 × (1.5 + 0.3 × 5) × 0.01 = 6 degrees per unit of axis.
-        float num2 = axis * this.horizontalSensitivity * (this.mouseSpeedMultiplier + this.SensitivityAdjustment * this.mouseSpeedMultiplierAdjustability) * 0.01f;
-        float num3 = num * this.verticalSensitivity * (this.mouseSpeedMultiplier + this.SensitivityAdjustment * this.mouseSpeedMultiplierAdjustability) * 0.01f;
+        float yawAngle = mouseX * this.horizontalSensitivity * (this.mouseSpeedMultiplier + this.SensitivityAdjustment * this.mouseSpeedMultiplierAdjustability) * 0.01f;
+        float pitchAngle = mouseY * this.verticalSensitivity * (this.mouseSpeedMultiplier + this.SensitivityAdjustment * this.mouseSpeedMultiplierAdjustability) * 0.01f;
         // Yaw turns around the camera's own up axis and pitch around its right axis, both taken
         // from the current orientation.
-        Quaternion quaternion = Quaternion.AngleAxis(num2, base.transform.TransformDirection(Vector3.up));
-        Quaternion quaternion2 = Quaternion.AngleAxis(num3, base.transform.TransformDirection(Vector3.right));
-        Vector3 vector = cameraPosition - targetPosition;
-        Vector3 vector2 = quaternion * quaternion2 * vector;
+        Quaternion yaw = Quaternion.AngleAxis(yawAngle, base.transform.TransformDirection(Vector3.up));
+        Quaternion pitch = Quaternion.AngleAxis(pitchAngle, base.transform.TransformDirection(Vector3.right));
+        Vector3 offset = cameraPosition - targetPosition;
+        Vector3 rotatedOffset = yaw * pitch * offset;
         // If the pitch leaves the limits, it is turned back by the overshoot about the same right
         // axis.
-        float num4 = this.FixTheRotation(vector2);
-        if (num4!=0f)
+        float pitchCorrection = this.FixTheRotation(rotatedOffset);
+        if (pitchCorrection!=0f)
         {
-            Quaternion quaternion3 = Quaternion.AngleAxis(num4, base.transform.TransformDirection(Vector3.right));
-            vector2 = quaternion3 * vector2;
+            Quaternion correction = Quaternion.AngleAxis(pitchCorrection, base.transform.TransformDirection(Vector3.right));
+            rotatedOffset = correction * rotatedOffset;
         }
-        return targetPosition + vector2;
+        return targetPosition + rotatedOffset;
     }
 
     private float FixTheRotation(Vector3 rotatedDirection)
     {
         // Pitch of the view from the camera toward the target.
-        Quaternion quaternion = Quaternion.LookRotation(-rotatedDirection);
-        float num = quaternion.eulerAngles.x;
+        Quaternion view = Quaternion.LookRotation(-rotatedDirection);
+        float pitch = view.eulerAngles.x;
         float result = 0f;
         // eulerAngles.x runs 0..360. Mapping it to -180..180 lets the limits compare signed
         // values, e.g. 350 becomes -10.
-        if (num > 180f)
+        if (pitch > 180f)
         {
-            num -= 360f;
+            pitch -= 360f;
         }
         // Returns the turn back to the nearest limit, or 0 when inside. A pitch of 60 with a max
         // of 50 gives -10.
-        if (num > this.verticalMax)
+        if (pitch > this.verticalMax)
         {
-            result = this.verticalMax - num;
+            result = this.verticalMax - pitch;
         }
-        else if (num < this.verticalMin)
+        else if (pitch < this.verticalMin)
         {
-            result = this.verticalMin - num;
+            result = this.verticalMin - pitch;
         }
         return result;
     }
 
     private Vector3 AvoidBlocking(Vector3 preferredPosition, Vector3 targetPosition)
     {
-        Vector3 vector = preferredPosition - targetPosition;
-        Vector3 normalized = vector.normalized;
+        Vector3 offset = preferredPosition - targetPosition;
+        Vector3 direction = offset.normalized;
         Vector3 origin = targetPosition;
         RaycastHit raycastHit;
-        Ray ray = new Ray(origin, normalized);
+        Ray ray = new Ray(origin, direction);
         // Layers skipped by the inverted mask. Everything else can push the camera in.
         int mask = 1 << LayerMask.NameToLayer("IgnoreCameraRaycast") | 1 << LayerMask.NameToLayer("Ignore Raycast") | 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Boxes") | 1 << LayerMask.NameToLayer("RatLayer") | 1 << LayerMask.NameToLayer("Water") | 1 << LayerMask.NameToLayer("ScentTrailBlocker");
         // Casts from the target out to the preferred spot. A first hit on the object named "Laika"
         // is ignored.
-        if (Physics.Raycast(ray, out raycastHit, vector.magnitude, ~mask) && !(raycastHit.transform.gameObject.name == "Laika"))
+        if (Physics.Raycast(ray, out raycastHit, offset.magnitude, ~mask) && !(raycastHit.transform.gameObject.name == "Laika"))
         {
             // Keeps the hit distance minus 1, clamped to 1..25, measured back from the hit toward
             // the target. A hit at 40 leaves the camera 15 from the target. A hit at 1.5 leaves it
             // 0.5 away.
-            float num = Vector3.Distance(origin, raycastHit.point) - 1f;
-            if (num > 25f)
+            float distance = Vector3.Distance(origin, raycastHit.point) - 1f;
+            if (distance > 25f)
             {
-                num = 25f;
+                distance = 25f;
             }
-            else if (num < 1f)
+            else if (distance < 1f)
             {
-                num = 1f;
+                distance = 1f;
             }
-            preferredPosition = raycastHit.point - normalized * num;
+            preferredPosition = raycastHit.point - direction * distance;
         }
         return preferredPosition;
     }
@@ -190,12 +190,10 @@ public class ThirdPersonCameraController : MonoBehaviour
             // Ground height plus 10 is a floor: the camera is only raised, never lowered. Target y
             // 0 with a hit at distance 95 gives ground 5 and a floor of 15. This mask skips fewer
             // layers, so player, boxes and water count as ground here.
-            float num = origin.y - raycastHit.distance + 10f;
-            if (preferredPosition.y < num)
+            float floor = origin.y - raycastHit.distance + 10f;
+            if (preferredPosition.y < floor)
             {
-                Vector3 vector = preferredPosition;
-                vector.y = num;
-                preferredPosition = vector;
+                preferredPosition.y = floor;
             }
         }
         return preferredPosition;
@@ -212,13 +210,13 @@ public class ThirdPersonCameraController : MonoBehaviour
     /// advances i by stepSize after waiting 0.03 / speedModifier seconds, so the defaults take
     /// about 100 steps, roughly 3 s. speedModifier must be nonzero.
     /// </summary>
-    public IEnumerator FlyTo(Vector3 targetPos, Quaternion targetRot, float speedModifier = 1f, float stepSize = 0.01f, Interpolate.EaseType easyType = Interpolate.EaseType.EaseInOutExpo)
+    public IEnumerator FlyTo(Vector3 targetPos, Quaternion targetRot, float speedModifier = 1f, float stepSize = 0.01f, Interpolate.EaseType easeType = Interpolate.EaseType.EaseInOutExpo)
     {
         this.target = null;
         Vector3 startPos = base.transform.position;
         Vector3 distance = targetPos - startPos;
         Quaternion startRot = base.transform.rotation;
-        Interpolate.Function ease = Interpolate.Ease(easyType);
+        Interpolate.Function ease = Interpolate.Ease(easeType);
         float i = 0f;
         while (i <= 1f)
         {
@@ -279,14 +277,14 @@ public class ThirdPersonCameraController : MonoBehaviour
 
     private List<Vector3> BuildFlightPath(List<Vector2> path2d)
     {
-        List<Vector3> list = new List<Vector3>();
+        List<Vector3> flightPath = new List<Vector3>();
         // Maps 2D (x, y) to world (x, current camera height, y as z).
         float y = base.transform.position.y;
-        foreach (Vector2 vector in path2d)
+        foreach (Vector2 point in path2d)
         {
-            list.Add(new Vector3(vector.x, y, vector.y));
+            flightPath.Add(new Vector3(point.x, y, point.y));
         }
-        return list;
+        return flightPath;
     }
 
     public GameObject target;
