@@ -34,34 +34,34 @@ public class CreditsManager : MonoBehaviour
             return;
         }
         // Progress through the current entry, 0 to 1 over timePerPerson (2 s).
-        float num = (Time.time - this.personStartTime) / this.timePerPerson;
-        // Equals num × π, so the sine fades 0 to 1 at the midpoint and back to 0. At 0.25 it is
-        // about 0.71.
-        float num2 = (num - 0.5f) * 3.1415927f + 1.5707964f;
-        float num3 = Mathf.Sin(num2);
+        float progress = (Time.time - this.personStartTime) / this.timePerPerson;
+        // Equals progress × π, so the sine fades 0 to 1 at the midpoint and back to 0. At 0.25 it
+        // is about 0.71.
+        float phase = (progress - 0.5f) * Mathf.PI + 1.5707964f;
+        float alpha = Mathf.Sin(phase);
         // A 500x50 box centred within the AspectUtility area, 50 below its top. The name line sits
         // 50 lower.
-        Rect position = new Rect(AspectUtility.xOffset + AspectUtility.screenWidth / 2f - 250f, (float)(AspectUtility.yOffset + 50), 500f, 50f);
-        Rect position2 = position;
-        position2.y += 50f;
+        Rect roleRect = new Rect(AspectUtility.xOffset + AspectUtility.screenWidth / 2f - 250f, AspectUtility.yOffset + 50, 500f, 50f);
+        Rect nameRect = roleRect;
+        nameRect.y += 50f;
         // ø, æ and å become oe, ae and aa before upper-casing.
-        string text = this.people[this.personIdx].name.Replace("ø", "oe").Replace("æ", "ae").Replace("å", "aa").ToUpper();
+        string personName = this.people[this.personIdx].name.Replace("ø", "oe").Replace("æ", "ae").Replace("å", "aa").ToUpper();
         // The role fades only where it changes: in when the previous entry's role differs, out
         // when the next one's does. Runs of the same role stay solid.
-        if ((num > 0.5f && this.personIdx + 1 < this.people.Length && this.people[this.personIdx].role != this.people[this.personIdx + 1].role) || (num <= 0.5f && this.personIdx - 1 >= 0 && this.people[this.personIdx].role != this.people[this.personIdx - 1].role))
+        if ((progress > 0.5f && this.personIdx + 1 < this.people.Length && this.people[this.personIdx].role != this.people[this.personIdx + 1].role) || (progress <= 0.5f && this.personIdx - 1 >= 0 && this.people[this.personIdx].role != this.people[this.personIdx - 1].role))
         {
-            GUI.color = new Color(1f, 1f, 1f, num3);
+            GUI.color = new Color(1f, 1f, 1f, alpha);
         }
         else
         {
             GUI.color = Color.white;
         }
-        GUI.Label(position, this.people[this.personIdx].role.ToUpper(), "CreditsRole");
-        GUI.color = new Color(1f, 1f, 1f, num3);
-        GUI.Label(position2, text, "CreditsName");
+        GUI.Label(roleRect, this.people[this.personIdx].role.ToUpper(), "CreditsRole");
+        GUI.color = new Color(1f, 1f, 1f, alpha);
+        GUI.Label(nameRect, personName, "CreditsName");
         // After a full cycle the index moves on. It can reach people.Length, which Update treats
         // as the end.
-        if (num > 1f)
+        if (progress > 1f)
         {
             this.personStartTime = Time.time;
             this.personIdx++;
