@@ -106,7 +106,7 @@ public class AlignToBox: MonoBehaviour
 					this.bestBox != null) {
 				
 				
-					((LookAtManager)GameObject.FindGameObjectWithTag("Player").transform.Find("LookPosition").GetComponent<LookAtManager>()).DisableLookAt();
+					GameObject.FindGameObjectWithTag("Player").transform.Find("LookPosition").GetComponent<LookAtManager>().DisableLookAt();
 				
 					// A zero start distance would divide by zero in the lerp below, so it is
 					// raised to 1.
@@ -158,7 +158,7 @@ public class AlignToBox: MonoBehaviour
 		} else if(!this.mouseDown && this.hasTriedToGrab) {
 			this.hasTriedToGrab = false;
 			GetComponent<ThirdPersonController>().SetCharState(ThirdPersonController.CharacterState.Idle);
-			((LookAtManager)GameObject.FindGameObjectWithTag("Player").transform.Find("LookPosition").GetComponent<LookAtManager>()).EnableLookAt();
+			GameObject.FindGameObjectWithTag("Player").transform.Find("LookPosition").GetComponent<LookAtManager>().EnableLookAt();
 		}
 		
 	}

@@ -22,7 +22,7 @@ public class IcePlane : MonoBehaviour
 	/// </summary>
 	bool PlayerCloseToIce() {
 		Vector3 point = this.collider.ClosestPointOnBounds (player.transform.position);
-		distancePlayerIce = (float) Vector3.Distance (point, player.transform.position);
+		distancePlayerIce = Vector3.Distance (point, player.transform.position);
 		return distancePlayerIce < minDistancePlayerIce;
 	}
 

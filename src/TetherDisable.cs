@@ -59,7 +59,7 @@ public class TetherDisable : MonoBehaviour
 
 			// The flying speed is read from the prefab's MaxSpeed before PigeonAnim lowers it on
 			// landing.
-			airSpeed = (float) pigeon.GetComponent<AutonomousVehicle>().MaxSpeed;
+			airSpeed = pigeon.GetComponent<AutonomousVehicle>().MaxSpeed;
 
 			// Only roughly the first fifth keep their audio. For example, with 10 pigeons, indices
 			// 0 to 2 stay enabled.

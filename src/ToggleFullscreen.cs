@@ -31,8 +31,7 @@ public class ToggleFullscreen : MonoBehaviour
             // Entering fullscreen always forces 1280x720.
             Screen.SetResolution(1280, 720, true);
             // The camera aspect setup runs only when a "ThirdPersonCamera" object exists.
-            GameObject gameObject = GameObject.Find("ThirdPersonCamera");
-            if (gameObject != null)
+            if (GameObject.Find("ThirdPersonCamera") != null)
             {
                 AspectUtility.SetCamera();
             }
