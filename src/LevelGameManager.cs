@@ -189,7 +189,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
     public CameraRailNode firstCameraRailNode;
 
     private bool hasShownEstablishingShot;
-    private bool isShowingEstablishingShow;
+    private bool isShowingEstablishingShot;
 
     private bool _paused;
 
@@ -227,15 +227,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
         for (int i = 0; i < numberOfAmbientColors; i++)
         {
             float brightnessIncrease = i * (1.0f / numberOfAmbientColors);
-            float r, g, b, a;
-
-            r = ambient.r;
-            g = ambient.g;
-            b = ambient.b;
-            a = ambient.a;
-
-            Color color = new Color(r + brightnessIncrease, g + brightnessIncrease, b + brightnessIncrease, a);
-            ambientColors[i] = color;
+            ambientColors[i] = new Color(ambient.r + brightnessIncrease, ambient.g + brightnessIncrease, ambient.b + brightnessIncrease, ambient.a);
         }
         currentAmbientColor = 0;
 
@@ -281,8 +273,8 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
         }
 
         // Period cuts the flyover short; the coroutine then restores the camera and control.
-        if (Input.GetKey(KeyCode.Period) && isShowingEstablishingShow)
-            isShowingEstablishingShow = false;
+        if (Input.GetKey(KeyCode.Period) && isShowingEstablishingShot)
+            isShowingEstablishingShot = false;
 
         // Ctrl+Return turns on the debug keys below for the rest of this scene.
         if (Input.GetKey(KeyCode.LeftControl) &&
@@ -352,7 +344,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
             {
                 ((Level1GameManager)SingletonMonoBehaviour<LevelGameManager>.Instance).FoodItemEaten("RussianMeatPie", 1);
             }
-            else if (Input.GetKey(KeyCode.F7) && !isShowingEstablishingShow)
+            else if (Input.GetKey(KeyCode.F7) && !isShowingEstablishingShot)
             {
                 StartCoroutine(ShowEstablishingShot());
             }
@@ -387,7 +379,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
         Camera.target = null;
 
         Dog.SetIsControllable(false);
-        isShowingEstablishingShow = true;
+        isShowingEstablishingShot = true;
 
         var positionVectors = new System.Collections.Generic.List<Vector3>();
         var rotationVectors = new System.Collections.Generic.List<Vector3>();
@@ -405,7 +397,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
         var posSeq = Interpolate.NewBezier(ease, positionVectors.ToArray(), establishingShotTime).GetEnumerator();
         var rotSeq = Interpolate.NewBezier(ease, rotationVectors.ToArray(), establishingShotTime).GetEnumerator();
 
-        while (posSeq.MoveNext() && isShowingEstablishingShow)
+        while (posSeq.MoveNext() && isShowingEstablishingShot)
         {
             Camera.transform.position = posSeq.Current;
             if (rotSeq.MoveNext())
@@ -417,7 +409,7 @@ public class LevelGameManager : SingletonMonoBehaviour<LevelGameManager>
         Camera.target = oldTarget;
 
         Dog.SetIsControllable(true);
-        isShowingEstablishingShow = false;
+        isShowingEstablishingShot = false;
 
         // Marking the flyover as played stops Update from starting it again.
         DataStoreInstance[Application.loadedLevelName + "_PlayedEstablishingShot"] = true;
