@@ -70,7 +70,7 @@ private Vector3 crossDiff;
 				// second.
 				float windModifier = (windStrength * velFromAccel) + (windStrengthFromAngle * angle);
 			
-			bool b = true;
+			bool notBlocked = true;
 			if(canBeBlocked)
 			{
 			//Is something blocking me?
@@ -84,12 +84,12 @@ private Vector3 crossDiff;
 			{
 				if(!hit.transform.gameObject.CompareTag("Player"))
 				{
-			  		b = false;
+			  		notBlocked = false;
 			   }
 			}
 			}
 			
-			if(b)
+			if(notBlocked)
 			{
 				// The push moves the transform directly and is scaled by frame time.
 				player.transform.position += transform.TransformDirection(Vector3.forward) * windModifier * Time.deltaTime;
