@@ -168,7 +168,7 @@ public class ActionsTests : EngineTest
 	}
 
 	[Fact]
-	public void Mend6_DigOut_FoodLandsAtTerrainYPlusSampleHeight() {
+	public void DigOut_FoodLandsAtTerrainYPlusSampleHeight() {
 		DigOut site = null;
 		Level(() => site = DigSite(new Vector3(300f, 40f, 0f), -50f, 30f));
 		site.Dig(new Vector3(310f, 99f, 20f));

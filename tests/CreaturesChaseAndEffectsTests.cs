@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rats, pigeons, the chase level, ambient sound and visual effects (J32, J33, J35-J38) and their mends.</summary>
+/// <summary>Rats, pigeons, the chase level, ambient sound and visual effects (J32, J33, J35-J38) and the rules they rest on.</summary>
 public class CreaturesChaseAndEffectsTests : EngineTest
 {
 	static BoxCollider Box(GameObject go, Vector3 size, bool trigger) {

@@ -486,7 +486,7 @@ public class LevelsTests : EngineTest
 	}
 
 	[Fact]
-	public void Mend1_ElapsedLevelTime_IsThePositiveTimeSinceTheLevelStarted() {
+	public void ElapsedLevelTime_IsThePositiveTimeSinceTheLevelStarted() {
 		Host.Run(1f);
 		Level("Level1a");
 		Host.Run(2f);
@@ -500,7 +500,7 @@ public class LevelsTests : EngineTest
 	[InlineData(KeyCode.F5, "Level2a")]
 	[InlineData(KeyCode.F6, "Level2b")]
 	[InlineData(KeyCode.Backspace, "Level1b")]
-	public void Mend2_CheatLevelLoad_ShowsThatLevelsFlyoverAgain(KeyCode key, string scene) {
+	public void CheatLevelLoad_ShowsThatLevelsFlyoverAgain(KeyCode key, string scene) {
 		Level(scene, () => Rail(true));
 		Assert.Null(Cam.target);
 		Host.Run(1f);

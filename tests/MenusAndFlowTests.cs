@@ -259,7 +259,7 @@ public class MenusAndFlowTests : EngineTest
 	}
 
 	[Fact]
-	public void Mend5_KeyboardMenu_WMovesAsUpAndSAsDown() {
+	public void KeyboardMenu_WMovesAsUpAndSAsDown() {
 		keyboardMenuSelection k = null;
 		Host.Load("Menu3D", () => k = Menu3D());
 		Host.Step();
