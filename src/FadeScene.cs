@@ -38,7 +38,8 @@ public class FadeScene : MonoBehaviour {
 			// fade out...
 			if (fadeDelta > 0 && alphaFadeValue >= 1) {
 				Notify("OnFadedOut");
-				isFading = false;
+				// A fade-in that a receiver of the notice starts keeps running.
+				if (fadeDelta > 0) isFading = false;
 
 				// load next level, if asked fo...
 				if (nextScene != null) {

@@ -434,6 +434,7 @@ public class MenusAndFlowTests : EngineTest
 		Assert.True(after.active);
 		Assert.Equal("Some days later...", after.guiText.text);
 		Host.Run(0.5f);
+		Assert.DoesNotContain(Host.Drawn, d => d.texture == null && d.text == null); // the black has faded from the after-play
 		Assert.Equal("Intro", Application.loadedLevelName);
 		Host.Run(1f);
 		Assert.Equal("Level1a", Application.loadedLevelName);
